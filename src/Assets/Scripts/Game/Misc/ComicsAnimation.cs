@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ComicsAnimation : MonoBehaviour
+{
+	public Animation mComics;
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+
+[AddComponentMenu("Gui/Auto Scroller")]
+public class GuiAutoScroller : GuiScroller
+{
+    public enum ScrollDirection
+    {
+        VERTICAL,
+        HORIZONTAL,
+    }
+
+    public GuiAutoScroller.ScrollDirection mAutoScrollDirection = GuiAutoScroller.ScrollDirection.HORIZONTAL;
+    public float mSpeed = 0.1f;
+    public float mPauseTime = 3;
+
+    bool mPause;
+    float mEndTime;
+
+    public void Update()
+    {
+        if (mPressed)
+        {
+            mPause = false;
+        }
+
+        if (mPause && mEndTime > Time.time)
+        {
+            return;
+        }
+
+        if (!mPressed)
+        {
+            mPause = false;
+
+            float _y, _x;
+
+            _y = base.transform.position.y;
+            _x = base.transform.position.x;
+
+            if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.HORIZONTAL)
+                _y += mSpeed * Time.deltaTime;
+            else
+                _x += mSpeed * Time.deltaTime;
+
+            base.transform.position = new Vector3(_x, _y, base.transform.position.z);
+
+            if (!Check())
+            {
+                _y = base.transform.localPosition.y;
+                _x = base.transform.localPosition.x;
+
+                if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.HORIZONTAL)
+                {
+                    if (mSpeed < 0.0f)
+                        _y = mMaxY;
+                    else
+                        _y = mMinY;
+                }
+                else
+                {
+                    if (mSpeed < 0.0f)
+                        _x = mMaxX;
+                    else
+                        _x = mMinX;
+                }
+
+                base.transform.localPosition = new Vector3(_x, _y, base.transform.position.z);
+
+                mPause = true;
+                mEndTime = Time.time + mPauseTime;
+            }
+        }
+    }
+}
