@@ -79,7 +79,7 @@ public class GuiButton : GuiElement
 	    }
     }
 
-    public void SetTextures(Texture _norm, Texture _press, Texture _disabled)
+    public void SetTextures(Texture _norm, Texture _press, Texture _disabled = null)
     {
         mTexture = _norm;
         mPressedTexture = _press;

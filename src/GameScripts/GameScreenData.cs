@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Valdavio;
-using P31RestKit;
 
 /// <summary>
 /// For some kind of data transfer between screens

@@ -135,7 +135,7 @@ public class Core : MonoBehaviour
 		mCurGameScreen = gameObject.AddComponent<T>();
 		
 		mCurGameScreen.AddScreenDoneHandler(OnScreenDone);
-		mCurGameScreen.SetData(mLastScreenData);
+		mCurGameScreen.SetData(mLastScreenData, null);
 	}
 	
 	private void LoadStartScreen(GameScreenData _screenData, string _screen)

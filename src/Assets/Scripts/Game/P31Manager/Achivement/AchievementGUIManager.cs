@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class AchievementGUIManager : MonoBehaviour
 {
-    private Object mPrefab;
+    private UnityEngine.Object mPrefab;
     private Dictionary<string, AchievementData> mAchievementsData;
     private GameObject mGUIObject;
     private GuiPanel mGUIObjectPanel;

@@ -1,0 +1,7 @@
+using System;
+
+// A dialog with one button.
+public interface IOkDialog
+{
+	event Action OnButtonClick;
+}
