@@ -46,7 +46,6 @@ namespace UnityEngine
 		public bool enabled;
 
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 
 		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 	}

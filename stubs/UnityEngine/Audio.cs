@@ -18,7 +18,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1;
 
 		bool mPlaying;
 		bool mPaused;

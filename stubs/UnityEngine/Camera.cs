@@ -7,14 +7,14 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000;
 
-		// the enabled camera on an active object tagged MainCamera
+		// the enabled camera tagged MainCamera (of an active object)
 		public static Camera main
 		{
 			get
 			{
 				foreach (Camera c in FindObjectsOfType(typeof(Camera)))
 				{
-					if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera")
+					if (c.enabled && c.gameObject.tag == "MainCamera")
 						return c;
 				}
 				return null;

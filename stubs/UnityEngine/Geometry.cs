@@ -27,8 +27,6 @@ namespace UnityEngine
 		{
 			return _point.x >= xMin && _point.x < xMax && _point.y >= yMin && _point.y < yMax;
 		}
-
-		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
 	public struct Color
@@ -77,15 +75,9 @@ namespace UnityEngine
 			extents = _size * 0.5f;
 		}
 
-		public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
+		public Vector3 size { get { return extents * 2; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-
-		public bool Contains(Vector3 _point)
-		{
-			Vector3 lo = min, hi = max;
-			return _point.x >= lo.x && _point.x <= hi.x && _point.y >= lo.y && _point.y <= hi.y && _point.z >= lo.z && _point.z <= hi.z;
-		}
 
 		// slab test; _distance is negative when the ray starts inside
 		public bool IntersectRay(Ray _ray, out float _distance)

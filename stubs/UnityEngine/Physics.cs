@@ -75,8 +75,6 @@ namespace UnityEngine
 		public Vector3 point;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct ContactPoint
@@ -94,10 +92,7 @@ namespace UnityEngine
 
 	public enum ForceMode
 	{
-		Force,
-		Acceleration,
-		Impulse,
-		VelocityChange
+		Force
 	}
 
 	// keeps velocities; nothing moves it
@@ -106,33 +101,24 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public float mass = 1;
-		public bool isKinematic;
-		public bool useGravity = true;
 
 		public void AddForce(Vector3 _force) { AddForce(_force, ForceMode.Force); }
 
-		public void AddForce(Vector3 _force, ForceMode _mode)
-		{
-			if (_mode == ForceMode.Force || _mode == ForceMode.Impulse)
-				_force /= mass;
-			if (_mode == ForceMode.Force || _mode == ForceMode.Acceleration)
-				_force *= Time.fixedDeltaTime;
-			velocity += _force;
-		}
+		public void AddForce(Vector3 _force, ForceMode _mode) { velocity += _force / mass * Time.fixedDeltaTime; }
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		// every enabled collider on an active object whose world bounds the ray meets, unsorted
+		// every enabled collider (of an active object) whose world bounds the ray meets, unsorted
 		public static RaycastHit[] RaycastAll(Ray _ray, float _distance = Mathf.Infinity, int _layerMask = DefaultRaycastLayers)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
 			{
 				RaycastHit hit;
-				if (c.enabled && c.gameObject.activeInHierarchy && (_layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(_ray, out hit, _distance))
+				if (c.enabled && (_layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(_ray, out hit, _distance))
 					hits.Add(hit);
 			}
 			return hits.ToArray();

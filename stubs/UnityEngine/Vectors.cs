@@ -17,15 +17,10 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 
 		public static Vector2 operator +(Vector2 _a, Vector2 _b) { return new Vector2(_a.x + _b.x, _a.y + _b.y); }
-		public static Vector2 operator -(Vector2 _a, Vector2 _b) { return new Vector2(_a.x - _b.x, _a.y - _b.y); }
 		public static Vector2 operator *(Vector2 _a, float _d) { return new Vector2(_a.x * _d, _a.y * _d); }
-		public static Vector2 operator /(Vector2 _a, float _d) { return new Vector2(_a.x / _d, _a.y / _d); }
-		public static bool operator ==(Vector2 _a, Vector2 _b) { return (Vector3)(_a - _b) == Vector3.zero; }
-		public static bool operator !=(Vector2 _a, Vector2 _b) { return !(_a == _b); }
 		public static implicit operator Vector2(Vector3 _v) { return new Vector2(_v.x, _v.y); }
 		public static implicit operator Vector3(Vector2 _v) { return new Vector3(_v.x, _v.y, 0); }
 
-		public override bool Equals(object _other) { return _other is Vector2 && this == (Vector2)_other; }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 
@@ -60,7 +55,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 _a, Vector3 _b) { return new Vector3(_a.x * _b.x, _a.y * _b.y, _a.z * _b.z); }
 		public static float Dot(Vector3 _a, Vector3 _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z; }
 		public static Vector3 Cross(Vector3 _a, Vector3 _b) { return new Vector3(_a.y * _b.z - _a.z * _b.y, _a.z * _b.x - _a.x * _b.z, _a.x * _b.y - _a.y * _b.x); }
-		public static float Distance(Vector3 _a, Vector3 _b) { return (_a - _b).magnitude; }
 		public static Vector3 Lerp(Vector3 _a, Vector3 _b, float _t) { return _a + (_b - _a) * Mathf.Clamp01(_t); }
 
 		// degrees, 0..180
@@ -184,7 +178,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap(float _deg)
@@ -225,8 +218,6 @@ namespace UnityEngine
 		public static int FloorToInt(float _f) { return (int)Math.Floor(_f); }
 		// halves to even, as Unity
 		public static int RoundToInt(float _f) { return (int)Math.Round(_f); }
-		public static float Min(float _a, float _b) { return _a < _b ? _a : _b; }
-		public static float Max(float _a, float _b) { return _a > _b ? _a : _b; }
 		public static float Clamp(float _f, float _min, float _max) { return _f < _min ? _min : (_f > _max ? _max : _f); }
 		public static float Clamp01(float _f) { return Clamp(_f, 0, 1); }
 		public static float Lerp(float _a, float _b, float _t) { return _a + (_b - _a) * Clamp01(_t); }
