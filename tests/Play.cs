@@ -13,7 +13,7 @@ static class Play
 	// A new game: no saved settings or progress; with _toMenu, run until the main menu shows
 	public static void Start(bool _toMenu = true)
 	{
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "RavelsTests.prefs");
+		PlayerPrefs.FilePath = Path.Combine(System.AppContext.BaseDirectory, "PlayerPrefs.txt");
 		File.Delete(PlayerPrefs.FilePath);
 		Restart(_toMenu);
 	}
