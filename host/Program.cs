@@ -84,7 +84,11 @@ public static class Program
 				Engine.KeyUp(words[1] == "menu" ? KeyCode.Menu : KeyCode.Escape);
 				break;
 			case "trigger":
-				Engine.Trigger(GameObject.Find(words[1]), GameObject.Find(words[2]));
+				GameObject first = GameObject.Find(words[1]), second = GameObject.Find(words[2]);
+				if (first && second)
+					Engine.Trigger(first, second);
+				else
+					Console.WriteLine("no such object: " + (first ? words[2] : words[1]));
 				break;
 			case "pause":
 				Engine.Pause(true);
