@@ -177,7 +177,7 @@ public class ProfileManager
 		mCurProfile = new Profile();
 		GameWasDone = false;
 		PerfectWasDone = false;
-		SaveProfile();
 		AchievementManager.Instance.Clear();
+		SaveProfile();
 	}
 }
