@@ -56,6 +56,7 @@ public static class Scenes
 		manager.mCamera = camera;
 		manager.mStepAngle = step;
 		manager.mHelpEffect = NewObject("HelpEffect", menu, Vector3.zero);
+		manager.mHelpEffect.active = false;	// shown by PlayHelpEffect
 		for (int episode = 0; episode < 6; episode++)
 		{
 			float angle = (episode + 1) * step * Mathf.Deg2Rad;

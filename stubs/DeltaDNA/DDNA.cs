@@ -17,7 +17,7 @@ namespace DeltaDNA
 
 	public static class Logger
 	{
-		public enum Level { DEBUG, INFO, WARNING, ERROR }
+		public enum Level { WARNING }
 	}
 
 	public class DDNA : Singleton<DDNA>

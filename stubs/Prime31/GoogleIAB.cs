@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;
 
-#pragma warning disable 0067 // the events this store never raises
-
 namespace Prime31
 {
 	public static class GoogleIAB

@@ -30,7 +30,6 @@ namespace UnityEngine
 
 	public class AsyncOperation
 	{
-		public bool isDone { get { return true; } }
 		public float progress { get { return 1; } }
 	}
 
@@ -52,6 +51,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 	}
 }

@@ -217,11 +217,11 @@ namespace UnityEngine
 		}
 
 		// calls the message if the behaviour has it; an exception is printed, as Unity logs it, and the others go on
-		internal static bool Send(Behaviour _b, string _name, object _arg)
+		internal static void Send(Behaviour _b, string _name, object _arg)
 		{
 			MethodInfo m = Find(_b.GetType(), _name);
 			if (m == null)
-				return false;
+				return;
 			try
 			{
 				m.Invoke(_b, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { _arg }, null);
@@ -230,27 +230,24 @@ namespace UnityEngine
 			{
 				Console.WriteLine("Exception in " + _b.GetType().Name + "." + _name + ": " + e);
 			}
-			return true;
 		}
 
 		// to every behaviour of an active object, enabled or not, and of its active children if asked
-		internal static bool SendTo(GameObject _go, string _name, object _arg, bool _children)
+		internal static void SendTo(GameObject _go, string _name, object _arg, bool _children)
 		{
 			if (!_go.activeInHierarchy)
-				return false;
-			bool received = false;
+				return;
 			foreach (Component c in _go.mComponents.ToArray())
 			{
 				Behaviour b = c as Behaviour;
-				if ((object)b != null && Send(b, _name, _arg))
-					received = true;
+				if ((object)b != null)
+					Send(b, _name, _arg);
 			}
 			if (_children)
 			{
 				foreach (Transform child in _go.transform.mChildren.ToArray())
-					received |= SendTo(child.gameObject, _name, _arg, true);
+					SendTo(child.gameObject, _name, _arg, true);
 			}
-			return received;
 		}
 
 		// Awake once, then OnEnable, when its object is active
@@ -357,10 +354,7 @@ namespace UnityEngine
 			mPendingScene = null;
 			Action builder;
 			if (!mScenes.TryGetValue(name, out builder))
-			{
-				Debug.LogError("Level '" + name + "' couldn't be loaded");
 				return;
-			}
 			foreach (GameObject go in mObjects.ToArray())
 			{
 				if (!go.mDestroyed && (object)go.transform.mParent == null && !go.mKeep)

@@ -60,7 +60,6 @@ namespace UnityEngine
 	[Serializable]
 	public class GUIStyle
 	{
-		public string name = "";
 		public Font font;
 		public GUIStyleState normal = new GUIStyleState();
 	}
@@ -81,7 +80,7 @@ namespace UnityEngine
 		{
 			GUIStyle style;
 			if (!mStyles.TryGetValue(_name, out style))
-				mStyles[_name] = style = new GUIStyle { name = _name };
+				mStyles[_name] = style = new GUIStyle();
 			return style;
 		}
 	}
@@ -93,7 +92,6 @@ namespace UnityEngine
 	// a full-screen overlay in Unity; here it keeps its state
 	public class GUITexture : Behaviour
 	{
-		public Texture texture;
 		public Color color = Color.gray;
 		public Rect pixelInset;
 	}

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public enum SendMessageOptions
 	{
-		RequireReceiver,
 		DontRequireReceiver
 	}
 
@@ -34,8 +33,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-
-		public bool activeSelf { get { return mActiveSelf; } }
 
 		public bool activeInHierarchy
 		{
@@ -126,8 +123,7 @@ namespace UnityEngine
 
 		public void BroadcastMessage(string _methodName, object _parameter, SendMessageOptions _options)
 		{
-			if (!Engine.SendTo(this, _methodName, _parameter, true) && _options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + _methodName + " has no receiver!");
+			Engine.SendTo(this, _methodName, _parameter, true);
 		}
 
 		// an active object by name, or by path "Root/Child"

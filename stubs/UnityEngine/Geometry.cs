@@ -60,8 +60,6 @@ namespace UnityEngine
 
 		public static bool operator ==(Color _a, Color _b) { return _a.r == _b.r && _a.g == _b.g && _a.b == _b.b && _a.a == _b.a; }
 		public static bool operator !=(Color _a, Color _b) { return !(_a == _b); }
-
-		public override bool Equals(object _other) { return _other is Color && this == (Color)_other; }
 	}
 
 	public struct Bounds
@@ -75,7 +73,6 @@ namespace UnityEngine
 			extents = _size * 0.5f;
 		}
 
-		public Vector3 size { get { return extents * 2; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 

@@ -59,12 +59,6 @@ namespace UnityEngine
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			Component component = _original as Component;
 			GameObject source = (object)component != null ? component.gameObject : _original as GameObject;
-			if ((object)source == null)
-			{
-				Object copy = _original.CloneRaw();
-				copy.AfterClone();
-				return copy;
-			}
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = CopyObject(source, map);
 			root.name = source.name + "(Clone)";

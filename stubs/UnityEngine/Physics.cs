@@ -35,7 +35,6 @@ namespace UnityEngine
 			if (!bounds.IntersectRay(_ray, out d) || d < 0 || d > _distance)
 				return false;
 			_hit.point = _ray.GetPoint(d);
-			_hit.distance = d;
 			_hit.collider = this;
 			return true;
 		}
@@ -73,7 +72,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
 	}
 
@@ -109,16 +107,14 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
-
 		// every enabled collider (of an active object) whose world bounds the ray meets, unsorted
-		public static RaycastHit[] RaycastAll(Ray _ray, float _distance = Mathf.Infinity, int _layerMask = DefaultRaycastLayers)
+		public static RaycastHit[] RaycastAll(Ray _ray, float _distance = Mathf.Infinity)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
 			{
 				RaycastHit hit;
-				if (c.enabled && (_layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(_ray, out hit, _distance))
+				if (c.enabled && c.Raycast(_ray, out hit, _distance))
 					hits.Add(hit);
 			}
 			return hits.ToArray();
@@ -128,11 +124,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static List<string> mNames = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-
-		public int value;
-
-		public static implicit operator int(LayerMask _mask) { return _mask.value; }
-		public static implicit operator LayerMask(int _value) { return new LayerMask { value = _value }; }
 
 		// a new name gets the next free number from 8 up
 		public static int NameToLayer(string _name)
@@ -146,6 +137,5 @@ namespace UnityEngine
 			return layer;
 		}
 
-		public static string LayerToName(int _layer) { return _layer < mNames.Count ? mNames[_layer] : ""; }
 	}
 }

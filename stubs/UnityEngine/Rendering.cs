@@ -6,7 +6,7 @@ namespace UnityEngine
 		public bool enabled = true;
 		Material[] mMaterials = { new Material() };
 
-		public Material[] materials { get { return mMaterials; } set { mMaterials = value; } }
+		public Material[] materials { get { return mMaterials; } }
 		public Material material { get { return mMaterials[0]; } set { mMaterials[0] = value; } }
 
 		// each copy gets its own materials, as Unity's renderer.material does

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -13,8 +12,7 @@ namespace UnityEngine
 
 		internal static object New(Type _type)
 		{
-			return _type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-				? Activator.CreateInstance(_type, true) : RuntimeHelpers.GetUninitializedObject(_type);
+			return Activator.CreateInstance(_type, true);
 		}
 
 		// public or [SerializeField] fields of a kind Unity stores, declared below the engine's own classes

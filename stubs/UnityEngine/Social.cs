@@ -11,9 +11,7 @@ namespace UnityEngine.SocialPlatforms
 
 	public interface IAchievement
 	{
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
+		string id { get; }
 	}
 }
 

@@ -5,8 +5,7 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World,
-		Self
+		World
 	}
 
 	public class Transform : Component
@@ -51,7 +50,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return mPosition; } set { mPosition = value; } }
 		public Quaternion localRotation { get { return mRotation; } set { mRotation = value; } }
 		public Vector3 localScale { get { return mScale; } set { mScale = value; } }
-		public Vector3 localEulerAngles { get { return mRotation.eulerAngles; } set { mRotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return mRotation.eulerAngles; } }
 
 		public Vector3 position
 		{
@@ -85,15 +84,12 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 _axis, float _angle, Space _relativeTo)
 		{
-			if (_relativeTo == Space.World)
-				rotation = Quaternion.AngleAxis(_angle, _axis) * rotation;
-			else
-				mRotation = mRotation * Quaternion.AngleAxis(_angle, _axis);
+			rotation = Quaternion.AngleAxis(_angle, _axis) * rotation;
 		}
 
 		public void Translate(Vector3 _translation, Space _relativeTo)
 		{
-			position += _relativeTo == Space.World ? _translation : rotation * _translation;
+			position += _translation;
 		}
 
 		public int GetChildCount() { return mChildren.Count; }

@@ -20,8 +20,6 @@ namespace UnityEngine
 		public static Vector2 operator *(Vector2 _a, float _d) { return new Vector2(_a.x * _d, _a.y * _d); }
 		public static implicit operator Vector2(Vector3 _v) { return new Vector2(_v.x, _v.y); }
 		public static implicit operator Vector3(Vector2 _v) { return new Vector3(_v.x, _v.y, 0); }
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 
 	public struct Vector3
@@ -105,14 +103,12 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
 		public static Vector3 operator -(Vector3 _a) { return new Vector3(-_a.x, -_a.y, -_a.z); }
 		public static Vector3 operator *(Vector3 _a, float _d) { return new Vector3(_a.x * _d, _a.y * _d, _a.z * _d); }
-		public static Vector3 operator *(float _d, Vector3 _a) { return _a * _d; }
 		public static Vector3 operator /(Vector3 _a, float _d) { return new Vector3(_a.x / _d, _a.y / _d, _a.z / _d); }
 		// as Unity: equal when closer than 1e-5
 		public static bool operator ==(Vector3 _a, Vector3 _b) { return (_a - _b).sqrMagnitude < 1e-10f; }
 		public static bool operator !=(Vector3 _a, Vector3 _b) { return !(_a == _b); }
 
 		public override bool Equals(object _other) { return _other is Vector3 && this == (Vector3)_other; }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
 	public struct Quaternion
