@@ -11,12 +11,6 @@ public class FlowTests
 		return Play.Find<BaseDialog>(_dialog) != null;
 	}
 
-	static void TapOn(string _name)
-	{
-		GuiElement e = Play.Find<GuiElement>(_name);
-		Play.Tap(e.X + e.Width / 2, e.Y + e.Height / 2);
-	}
-
 	// What the game logs while _act runs
 	static string Log(Action _act)
 	{
@@ -118,7 +112,7 @@ public class FlowTests
 		foreach (string box in new[] { "SoundCheckBox", "MusicCheckBox", "NotificationCheckBox" })
 		{
 			Assert.True(Play.Find<GuiCheckBox>(box).mChecked);
-			TapOn(box);
+			Play.Click(box);
 			Assert.False(Play.Find<GuiCheckBox>(box).mChecked);
 		}
 		Assert.False(SoundSystem.Instance.IsPlaying("cat_f"));
@@ -132,7 +126,7 @@ public class FlowTests
 		Assert.False(Play.Find<GuiCheckBox>("SoundCheckBox").mChecked);
 		Assert.False(Play.Find<GuiCheckBox>("MusicCheckBox").mChecked);
 		Assert.False(Play.Find<GuiCheckBox>("NotificationCheckBox").mChecked);
-		TapOn("MusicCheckBox");
+		Play.Click("MusicCheckBox");
 		Assert.True(OptionsManager.Instance.mMusicOn);
 		Assert.True(SoundSystem.Instance.IsPlaying("cat_f"));
 	}

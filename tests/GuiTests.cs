@@ -54,18 +54,12 @@ public class GuiTests
 
 	static string R(GuiElement _gui) { return R(new Rect(_gui.X, _gui.Y, _gui.Width, _gui.Height)); }
 
-	static void Run(int _frames)
-	{
-		for (int i = 0; i < _frames; i++)
-			Engine.Frame(Play.Step);
-	}
-
 	static void Press(float _x, float _y, float _upX, float _upY)
 	{
 		Engine.PointerDown(_x, _y);
-		Run(1);
+		Play.Run(1);
 		Engine.PointerUp(_upX, _upY);
-		Run(1);
+		Play.Run(1);
 	}
 
 	[Fact]
@@ -87,7 +81,7 @@ public class GuiTests
 			p.transform.localScale = new Vector3(2, 2, 1);
 		});
 		GuiButton inner = Gui<GuiButton>("Inner", 60, 60, 20, 20, b => b.mDrawOrder = 15, frame.gameObject);
-		Run(2);
+		Play.Run(2);
 		Assert.Equal("512,0,400,400", R(frame));
 		Assert.Equal("552,40,80,80", R(inner));	// twice the size, twice as far from the frame's centre
 		Play.Tap(652, 140);	// where it would be unscaled
@@ -107,14 +101,14 @@ public class GuiTests
 			b.mPressedTexture = Tex("down");
 			b.mDisabledTexture = Tex("off");
 		});
-		Run(1);
+		Play.Run(1);
 		Assert.True(Play.Drew("up") && Play.Drew("Go"));
 		Engine.PointerDown(800, 450);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(new[] { "begin Go" }, mScreen.Log);
 		Assert.True(Play.Drew("down"));
 		Engine.PointerUp(800, 450);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(new[] { "begin Go", "click Go" }, mScreen.Log);
 		Assert.True(Play.Drew("up"));
 
@@ -126,7 +120,7 @@ public class GuiTests
 		Assert.Equal(new[] { "begin Go" }, mScreen.Log);
 
 		button.SetEnabled(false);
-		Run(1);
+		Play.Run(1);
 		Assert.True(Play.Drew("off"));
 		Press(800, 450, 800, 450);
 		Assert.Equal(new[] { "begin Go" }, mScreen.Log);
@@ -145,20 +139,20 @@ public class GuiTests
 			c.mPressedImage = Tex("press");
 			c.mPressedImage2 = Tex("press2");
 		});
-		Run(1);
+		Play.Run(1);
 		Assert.True(Play.Drew("box"));
 		Assert.Contains(Engine.Drawn, d => d.Text == "Sound" && R(d.Rect) == "780,450,100,60");
 		Engine.PointerDown(730, 480);
-		Run(1);
+		Play.Run(1);
 		Assert.True(Play.Drew("press") && mScreen.Log.Count == 0);
 		Engine.PointerUp(730, 480);
-		Run(1);
+		Play.Run(1);
 		Assert.True(box.mChecked && Play.Drew("tick"));
 		Engine.PointerDown(730, 480);
-		Run(1);
+		Play.Run(1);
 		Assert.True(Play.Drew("press2"));
 		Engine.PointerUp(900, 480);	// released outside
-		Run(1);
+		Play.Run(1);
 		Assert.True(box.mChecked && Play.Drew("tick"));
 		Press(730, 480, 730, 480);
 		Assert.Equal(new[] { "Sound True", "Sound False" }, mScreen.Log);
@@ -176,7 +170,7 @@ public class GuiTests
 			r.mTextPosition = new Rect(10, 0, 100, 50);
 			r.mCheckedImage = Tex("dot");
 		});
-		Run(1);
+		Play.Run(1);
 		Assert.Contains(Engine.Drawn, d => d.Text == "dot" && R(d.Rect) == "700,165,50,50");
 		Assert.Contains(Engine.Drawn, d => d.Text == "Mad" && R(d.Rect) == "760,285,100,50");
 		Press(725, 300, 725, 300);
@@ -196,9 +190,9 @@ public class GuiTests
 			t.mText = "Kit";
 			t.mBabSymbols = new[] { "#", " " };
 		});
-		Run(1);
+		Play.Run(1);
 		Engine.Type("ty #1");
-		Run(2);
+		Play.Run(2);
 		Assert.Equal("Kitty1", field.mText);
 		Assert.True(Play.Drew("Kitty1"));
 	}
@@ -215,17 +209,17 @@ public class GuiTests
 		scroller.mMinY = -0.5f;
 		list.active = true;
 		GuiButton item = Gui<GuiButton>("Item", 850, 450, 100, 50, b => b.mIsDinamic = true, list);
-		Run(1);
+		Play.Run(1);
 		Engine.PointerDown(900, 400);
-		Run(1);
+		Play.Run(1);
 		Engine.PointerMove(900, 300);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(-100.0f / 768, list.transform.position.y, 4);
 		Assert.Equal(0.0f, list.transform.position.x);
 		Engine.PointerMove(1000, 0);
-		Run(1);
+		Play.Run(1);
 		Engine.PointerUp(1000, 0);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(new Vector3(0.05f, -0.5f, 0), list.transform.position);
 		Assert.Equal("901.2,66,100,50", R(item));
 
@@ -236,21 +230,21 @@ public class GuiTests
 		auto.mMaxY = 0.2f;
 		auto.mPauseTime = 1.0f;
 		ticker.active = true;
-		Run(10);	// 0.01 a frame
+		Play.Run(10);	// 0.01 a frame
 		Assert.Equal(0.1f, ticker.transform.position.y, 3);
-		Run(14);	// past the limit at 0.2: back to the start, and a pause
+		Play.Run(14);	// past the limit at 0.2: back to the start, and a pause
 		Assert.Equal(0.0f, ticker.transform.position.y);
-		Run(25);
+		Play.Run(25);
 		Assert.Equal(0.0f, ticker.transform.position.y);
-		Run(10);
+		Play.Run(10);
 		Assert.InRange(ticker.transform.position.y, 0.02f, 0.12f);
 		Engine.PointerDown(100, 100);
-		Run(1);
+		Play.Run(1);
 		float y = ticker.transform.position.y;
-		Run(10);
+		Play.Run(10);
 		Assert.Equal(y, ticker.transform.position.y);
 		Engine.PointerUp(100, 100);
-		Run(3);
+		Play.Run(3);
 		Assert.True(ticker.transform.position.y > y);
 	}
 
@@ -261,7 +255,7 @@ public class GuiTests
 		Gui<GuiNumbers>("TopLeft", 700, 100, 100, 40, n => n.mText = "12");
 		Gui<GuiNumbers>("Centre", 700, 200, 100, 40, n => { n.mText = "12"; n.mAnchor = TextAnchor.MiddleCenter; });
 		Gui<GuiNumbers>("BottomRight", 700, 300, 100, 40, n => { n.mText = "1 2"; n.mAnchor = TextAnchor.LowerRight; });
-		Run(1);
+		Play.Run(1);
 		string[] ones = Engine.Drawn.Where(d => d.Text.EndsWith("numbers/1")).Select(d => R(d.Rect)).ToArray();
 		string[] twos = Engine.Drawn.Where(d => d.Text.EndsWith("numbers/2")).Select(d => R(d.Rect)).ToArray();
 		// 1 x 1 digits: a space is 10 wide
@@ -292,12 +286,12 @@ public class GuiTests
 			b.mAnimation = new GuiAnimation { mCells = 2, mRows = 2, mFramesPerSecond = 2, mOneShot = true };
 		});
 		string[] cells = { "0,0.5", "0.5,0.5", "0,0", "0.5,0" };
-		Run(8);
+		Play.Run(8);
 		for (int frame = 0; frame < 4; frame++)
 		{
 			Assert.Equal(cells[frame], Cell(loop));
 			Assert.Equal(cells[frame], Cell(once));
-			Run(15);
+			Play.Run(15);
 		}
 		Assert.Equal("0,0.5", Cell(loop));
 		Assert.Equal("0.5,0", Cell(once));
@@ -324,7 +318,7 @@ public class GuiTests
 		Gui<GuiButton>("yes", 292, 400, 180, 70, b => b.mDrawOrder = 4, go);
 		Gui<GuiButton>("no", 552, 400, 180, 70, b => b.mDrawOrder = 4, go);
 		go.active = true;
-		Run(1);
+		Play.Run(1);
 		return ask;
 	}
 
@@ -341,15 +335,15 @@ public class GuiTests
 		ask.SetActive(true);
 		Play.Tap(382, 435);	// not yet: it is coming in
 		Assert.True(ask.Active && !Play.Drew("Quit?") && mScreen.Log.Count == 0);
-		Run(15);
+		Play.Run(15);
 		Assert.True(Play.Drew("Quit?"));
 		Play.Tap(382, 435);
 		Assert.Equal(new[] { "begin True", "answer True" }, mScreen.Log);
 		Assert.True(ask.Active);
-		Run(20);
+		Play.Run(20);
 		Assert.False(ask.Active || Play.Drew("Quit?"));
 		ask.SetActive(true);
-		Run(20);
+		Play.Run(20);
 		Play.Tap(642, 435);
 		Assert.Equal("answer False", mScreen.Log.Last());
 
@@ -361,7 +355,7 @@ public class GuiTests
 		Gui<GuiButton>("ok", 750, 200, 100, 50, b => b.mDrawOrder = 4, note);
 		note.active = true;
 		ok.OnButtonClick += () => mScreen.Log.Add("ok");
-		Run(2);
+		Play.Run(2);
 		Assert.True(ok.Active);
 		Play.Tap(800, 225);
 		Assert.Equal("ok", mScreen.Log.Last());

@@ -63,12 +63,6 @@ public class LevelObjectTests
 		return fan;
 	}
 
-	static void Run(int _frames)
-	{
-		for (int i = 0; i < _frames; i++)
-			Engine.Frame(Play.Step);
-	}
-
 	// the pause menu's restart, then back to the game
 	static void Restart()
 	{
@@ -90,7 +84,7 @@ public class LevelObjectTests
 		door2.mDefaultState = true;
 		linked.active = true;
 		door.mDoors.Add(door2);
-		Run(1);
+		Play.Run(1);
 		Assert.True(door2.mCurState && linkedAnimation.IsPlaying("On"));
 
 		Engine.Trigger(button, GameObject.Find("Floor"));
@@ -132,13 +126,13 @@ public class LevelObjectTests
 		AnimationState spin = fan.mAnimation["Spin"];
 		Renderer blades = fan.GetComponentInChildren<ScrollingUVs>().renderer;
 		GameObject button = NewButton(fliper, rotator, movable, fan);
-		Run(1);
+		Play.Run(1);
 		Assert.False(blades.enabled || spin.enabled);
 
 		Engine.Trigger(button, Ravel);
 		Assert.True(blades.enabled && spin.enabled);
 		Assert.Equal(0.125f, spin.time, 3);
-		Run(15);
+		Play.Run(15);
 		Assert.InRange(fliper.mHolder.transform.eulerAngles.y, 30.0f, 60.0f);
 		Assert.Equal(45.0f, rotator.transform.eulerAngles.y, 1);
 		Assert.Equal(-3.0f + 0.5f, movable.transform.position.x, 2);	// reached A at 1.0 after 10 frames, then back towards B
@@ -147,7 +141,7 @@ public class LevelObjectTests
 		Engine.Trigger(button, Ravel);	// the fliper, still flipping, stays on
 		Assert.True(fliper.mCurState);
 		Assert.False(rotator.mCurState || movable.mCurState || fan.mCurState || blades.enabled || spin.enabled);
-		Run(20);
+		Play.Run(20);
 		Assert.Equal(90.0f, fliper.mHolder.transform.eulerAngles.y, 1);
 		Assert.Equal(45.0f, rotator.transform.eulerAngles.y, 1);
 		Assert.Equal(-2.5f, movable.transform.position.x, 2);
@@ -168,7 +162,7 @@ public class LevelObjectTests
 		Rigidbody body = Ravel.rigidbody;
 		FanManagment fan = NewFan(true);
 		GameObject button = NewButton(fan);
-		Run(1);
+		Play.Run(1);
 		Engine.Trigger(fan.GetComponentInChildren<Fan>().gameObject, Ravel);
 		Assert.Equal(Vector3.zero, body.velocity);	// not kicked yet
 
@@ -176,10 +170,10 @@ public class LevelObjectTests
 		Vector3 kick = body.velocity;
 		Assert.True(Ravel.GetComponent<Ravel>().IsKicked && kick.z > 1.0f);
 		Vector3 push = new Vector3(-10.0f * Time.fixedDeltaTime, 0, 0);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(kick + push, body.velocity);
 		Engine.Trigger(button, Ravel);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(kick + push, body.velocity);
 
 		Vector3 v = body.velocity;
@@ -204,7 +198,7 @@ public class LevelObjectTests
 		Assert.Equal(Vector3.zero, body.velocity);
 
 		Engine.Trigger(button, Ravel);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(push, body.velocity);
 		Engine.Trigger(hole, Ravel);
 		Assert.Equal(Vector3.zero, body.velocity);
@@ -229,9 +223,9 @@ public class LevelObjectTests
 		gravitron.mMass = 100.0f;
 		gravitron.mForceMultuply = 1.5f;
 		well.active = true;
-		Run(1);
+		Play.Run(1);
 		Engine.Trigger(well, Ravel);
-		Run(1);
+		Play.Run(1);
 		Vector3 pull = new Vector3(0.066725f * 100.0f / 4.0f * Time.fixedDeltaTime, 0, 0);
 		Assert.Equal((kick + pull) * 1.5f, body.velocity);
 		well.active = false;
@@ -241,9 +235,9 @@ public class LevelObjectTests
 		turner.AddComponent<SphereCollider>().radius = 3.0f;
 		turner.AddComponent<Gravitron>().mConstEffect = true;
 		turner.active = true;
-		Run(1);
+		Play.Run(1);
 		Engine.Trigger(turner, Ravel);
-		Run(1);
+		Play.Run(1);
 		Assert.Equal(v.magnitude, body.velocity.magnitude, 3);
 		Assert.Equal(3.14f * (1.0f - 4.0f / 9.0f) * Play.Step * Mathf.Rad2Deg, Vector3.Angle(v, body.velocity), 2);
 		Assert.True(body.velocity.x > v.x);

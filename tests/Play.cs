@@ -37,6 +37,12 @@ static class Play
 			Engine.Frame(Step);
 	}
 
+	public static void Run(int _frames)
+	{
+		for (int i = 0; i < _frames; i++)
+			Engine.Frame(Step);
+	}
+
 	// The screen shown now
 	public static BaseGameScreen Shown
 	{
@@ -58,12 +64,12 @@ static class Play
 		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(c => c.name == _name);
 	}
 
-	// A tap on the shown button of that name, then a second for the game to act on it
-	public static void Click(string _button)
+	// A tap on the shown control (button, check box...) of that name, then a frame for the game to act on it
+	public static void Click(string _name)
 	{
-		GuiElement button = Find<GuiButton>(_button);
-		Assert.True(button != null, "no button " + _button);
-		Tap(button.X + button.Width / 2, button.Y + button.Height / 2);
+		GuiElement control = Find<GuiElement>(_name);
+		Assert.True(control != null, "no control " + _name);
+		Tap(control.X + control.Width / 2, control.Y + control.Height / 2);
 	}
 
 	public static void Tap(float _x, float _y)

@@ -19,13 +19,6 @@ public class ServiceTests
 		return sent;
 	}
 
-	// A tap on an options check box (Play.Click finds buttons only)
-	static void Check(string _box)
-	{
-		GuiElement box = Play.Find<GuiCheckBox>(_box);
-		Play.Tap(box.X + box.Width / 2, box.Y + box.Height / 2);
-	}
-
 	[Fact]
 	public void UnpaidStoreUnlocksNothingUntilThePurchaseSucceeds()
 	{
@@ -168,8 +161,8 @@ public class ServiceTests
 		Play.Click("Options");
 		Play.Until<OptionsScreen>();
 		Play.Frames(0.5f);
-		Check("SoundCheckBox");
-		Check("MusicCheckBox");
+		Play.Click("SoundCheckBox");
+		Play.Click("MusicCheckBox");
 		Play.Click("Back");
 		Play.Until<StartScreen>();
 		Play.Frames(0.5f);
