@@ -45,7 +45,8 @@ public static class Scenes
 		}
 	}
 
-	// Main menu: the rooms around the menu camera, one door an episode, and the cat where the game camera looks
+	// Main menu: the rooms around the menu camera, one door an episode, far enough that only the looked-at one is in view;
+	// the start screen's cat and the rooms screen's cat where the game camera shows them, clear of those screens' taps
 	public static void BuildMainMenu()
 	{
 		const float step = 45.0f;
@@ -60,7 +61,7 @@ public static class Scenes
 		for (int episode = 0; episode < 6; episode++)
 		{
 			float angle = (episode + 1) * step * Mathf.Deg2Rad;
-			GameObject doorObject = NewObject("Door" + (episode + 1), menu, new Vector3(Mathf.Sin(angle), 0.0f, Mathf.Cos(angle)) * 10.0f);
+			GameObject doorObject = NewObject("Door" + (episode + 1), menu, new Vector3(Mathf.Sin(angle), 0.0f, Mathf.Cos(angle)) * 30.0f);
 			doorObject.AddComponent<BoxCollider>().size = new Vector3(3.0f, 4.0f, 3.0f);
 			AddAnimation(doorObject, "Open", 1.0f);
 			EpisodeDoor door = doorObject.AddComponent<EpisodeDoor>();
@@ -70,7 +71,16 @@ public static class Scenes
 		}
 		menu.active = true;
 
-		GameObject kitten = NewObject("KittenMainMenu", null, Vector3.zero);
+		GameObject cat = NewObject("MainMenuCat", null, new Vector3(-10.0f, 0.0f, -6.0f));
+		SphereCollider catTouch = cat.AddComponent<SphereCollider>();
+		catTouch.radius = 1.5f;
+		AddAnimation(cat, "idle", 2.0f);
+		AnimationManager catAnimations = cat.AddComponent<AnimationManager>();
+		catAnimations.mTouchCollider = catTouch;
+		catAnimations.mCatLocation = AchievementManager.CatPosition.MAIN_MENU;
+		cat.active = true;
+
+		GameObject kitten = NewObject("KittenMainMenu", null, new Vector3(10.0f, 0.0f, -6.0f));
 		kitten.AddComponent<SphereCollider>().radius = 1.5f;
 		kitten.AddComponent<KittenMainMenu>();
 		kitten.active = true;
@@ -103,16 +113,24 @@ public static class Scenes
 
 		GameObject kittenObject = NewObject("Kitten", level, new Vector3(0.0f, 0.0f, 12.0f));
 		kittenObject.layer = LayerMask.NameToLayer("Kitten");
-		kittenObject.AddComponent<SphereCollider>().isTrigger = true;
+		SphereCollider kittenTouch = kittenObject.AddComponent<SphereCollider>();
+		kittenTouch.isTrigger = true;
 		AddAnimation(kittenObject, "idle", 2.0f);
 		AddAnimation(kittenObject, "catch", 1.0f);
 		AddAnimation(kittenObject, "loss", 1.0f);
-		kittenObject.AddComponent<AnimationManager>().mAnimationDatas = new List<AnimationManager.AnimationData>
+		AddAnimation(kittenObject, "click", 1.0f);
+		AnimationManager kittenAnimations = kittenObject.AddComponent<AnimationManager>();
+		kittenAnimations.mAnimationDatas = new List<AnimationManager.AnimationData>
 		{
 			NewAnimationData("idle", AnimationManager.State.IDLE),
 			NewAnimationData("catch", AnimationManager.State.ON_TRIGGER_ENTER),
 			NewAnimationData("loss", AnimationManager.State.ON_TRIGGER_EXIT),
+			NewAnimationData("click", AnimationManager.State.FOR_BLEND),
 		};
+		kittenAnimations.mAnimationDatas[0].mWithBlendAnimations = true;	// a touch plays its click animation between idles
+		kittenAnimations.mAnimationDatas[3].mPlayOnClick = true;
+		kittenAnimations.mTouchCollider = kittenTouch;
+		kittenAnimations.mCatLocation = AchievementManager.CatPosition.GAME;
 		kittenObject.AddComponent<Kitten>();
 
 		GameObject doorObject = NewObject("Door", level, new Vector3(-6.0f, 0.0f, 6.0f));

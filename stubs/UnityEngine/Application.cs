@@ -11,8 +11,9 @@ namespace UnityEngine
 		// the scene is built at the end of the next frame, as a load that takes a moment
 		public static AsyncOperation LoadLevelAsync(string _levelName)
 		{
-			Engine.LoadLevel(_levelName);
-			return new AsyncOperation();
+			AsyncOperation operation = new AsyncOperation();
+			Engine.LoadLevel(_levelName, operation);
+			return operation;
 		}
 
 		public static void Quit()
@@ -28,9 +29,12 @@ namespace UnityEngine
 		}
 	}
 
+	// done once the scene is built
 	public class AsyncOperation
 	{
-		public float progress { get { return 1; } }
+		internal bool mDone;
+
+		public float progress { get { return mDone ? 1 : 0; } }
 	}
 
 	public static class Screen

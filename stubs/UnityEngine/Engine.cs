@@ -27,6 +27,7 @@ namespace UnityEngine
 		static Dictionary<string, Action> mScenes = new Dictionary<string, Action>();
 		static List<string> mSceneOrder = new List<string>();
 		static string mPendingScene;
+		static AsyncOperation mPendingOperation;
 		static int mPendingFrames;
 		static List<Event> mEvents = new List<Event>();
 		static List<KeyCode> mKeys = new List<KeyCode>();
@@ -339,9 +340,10 @@ namespace UnityEngine
 			_c.mDestroyed = true;
 		}
 
-		internal static void LoadLevel(string _name)
+		internal static void LoadLevel(string _name, AsyncOperation _operation)
 		{
 			mPendingScene = _name;
+			mPendingOperation = _operation;
 			mPendingFrames = 0;
 		}
 
@@ -361,6 +363,7 @@ namespace UnityEngine
 					DestroyObject(go);
 			}
 			builder();
+			mPendingOperation.mDone = true;
 			Application.loadedLevelName = name;
 			foreach (Behaviour b in mBehaviours.ToArray())
 			{

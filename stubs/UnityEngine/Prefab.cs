@@ -1,6 +1,5 @@
 // Stand-in for Unity's prefab assets: reads the plain XML form of a prefab into an inactive template.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -10,7 +9,7 @@ namespace UnityEngine
 {
 	internal static class Prefab
 	{
-		// <GameObject name active layer tag position localScale> holding GameObjects and components; a component's attributes set its fields
+		// <GameObject name> holding GameObjects and components; a component's attributes set its fields
 		internal static GameObject Load(string _file)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -38,18 +37,6 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(_element.GetAttribute("name"));
 			go.transform.Attach(_parent);
-			foreach (XmlAttribute a in _element.Attributes)
-			{
-				int layer;
-				switch (a.Name)
-				{
-					case "active": go.mActiveSelf = bool.Parse(a.Value); break;
-					case "layer": go.layer = int.TryParse(a.Value, out layer) ? layer : LayerMask.NameToLayer(a.Value); break;
-					case "tag": go.tag = a.Value; break;
-					case "position": go.transform.localPosition = (Vector3)Parse(a.Value, typeof(Vector3), null); break;
-					case "localScale": go.transform.localScale = (Vector3)Parse(a.Value, typeof(Vector3), null); break;
-				}
-			}
 			foreach (XmlNode node in _element.ChildNodes)
 			{
 				XmlElement child = node as XmlElement;
@@ -82,46 +69,26 @@ namespace UnityEngine
 				}
 				return;
 			}
-			Type type = _component.GetType();
-			FieldInfo field = type.GetField(_name);
-			PropertyInfo property = field == null ? type.GetProperty(_name) : null;
-			if (field == null && (property == null || !property.CanWrite))
-				Debug.LogError("Prefab " + _root.name + ": " + type.Name + " has no field " + _name);
-			else if (field != null)
-				field.SetValue(_component, Parse(_value, field.FieldType, _root));
+			FieldInfo field = _component.GetType().GetField(_name);
+			if (field == null)
+				Debug.LogError("Prefab " + _root.name + ": " + _component.GetType().Name + " has no field " + _name);
 			else
-				property.SetValue(_component, Parse(_value, property.PropertyType, _root));
+				field.SetValue(_component, Parse(_value, field.FieldType, _root));
 		}
 
 		static object Parse(string _value, Type _type, GameObject _root)
 		{
-			if (_type.IsArray || _type.IsGenericType)
-			{
-				Type item = _type.IsArray ? _type.GetElementType() : _type.GetGenericArguments()[0];
-				string[] items = _value.Length == 0 ? new string[0] : _value.Split(';');
-				IList list = _type.IsArray ? Array.CreateInstance(item, items.Length) : (IList)Activator.CreateInstance(_type);
-				for (int i = 0; i < items.Length; i++)
-				{
-					if (_type.IsArray)
-						list[i] = Parse(items[i], item, _root);
-					else
-						list.Add(Parse(items[i], item, _root));
-				}
-				return list;
-			}
 			if (_type == typeof(string))
 				return _value;
-			if (_type.IsEnum)
-				return Enum.Parse(_type, _value);
 			if (_type.IsPrimitive)
 				return Convert.ChangeType(_value, _type, CultureInfo.InvariantCulture);
-			if (_type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type))
+			if (typeof(Component).IsAssignableFrom(_type))
 			{
-				// a path inside the prefab, "." the root
-				Transform found = _value == "." ? _root.transform : _root.transform.Find(_value);
+				// a path inside the prefab
+				Transform found = _root.transform.Find(_value);
 				if ((object)found == null)
 					Debug.LogError("Prefab " + _root.name + ": no object " + _value);
-				return (object)found == null ? null : _type == typeof(GameObject) ? found.gameObject : (object)found.gameObject.GetComponent(_type);
+				return (object)found == null ? null : found.gameObject.GetComponent(_type);
 			}
 			if (typeof(Object).IsAssignableFrom(_type))
 			{
@@ -129,13 +96,7 @@ namespace UnityEngine
 				return _type.IsInstanceOfType(asset) ? asset : null;
 			}
 			float[] n = Array.ConvertAll(_value.Split(','), _s => float.Parse(_s, CultureInfo.InvariantCulture));
-			if (_type == typeof(Rect))
-				return new Rect(n[0], n[1], n[2], n[3]);
-			if (_type == typeof(Vector2))
-				return new Vector2(n[0], n[1]);
-			if (_type == typeof(Color))
-				return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1);
-			return new Vector3(n[0], n[1], n[2]);
+			return new Rect(n[0], n[1], n[2], n[3]);
 		}
 	}
 }
