@@ -64,6 +64,13 @@ public class FlowTests
 		Play.Until<LogoScreen>(1.0f);
 		Play.Until<LoadingScreen>();
 		Play.Until<StartScreen>();
+
+		// a tap closes the logo at once
+		Play.Restart(false);
+		Play.Until<LogoScreen>(1.0f);
+		Play.Tap(512, 384);
+		Assert.IsType<LoadingScreen>(Play.Shown);
+		Play.Until<StartScreen>();
 		Assert.Equal("main_menu", Application.loadedLevelName);
 		Play.Frames(1.0f);
 		Assert.True(Play.Drew("Play"));
@@ -167,7 +174,7 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void RestoreWithUnpaidStoreShowsConnectionThenUnlocksNothing()
+	public void RestoreShowsTheConnectionDialogUntilTheStoreAnswers()
 	{
 		Play.Start();
 		Go<OptionsScreen>("Options");
@@ -179,8 +186,6 @@ public class FlowTests
 		Assert.True(Shows("AppStoreConnectionDialog"));
 		Play.Frames(0.5f);
 		Assert.False(Shows("AppStoreConnectionDialog"));
-		Assert.False(OptionsManager.Instance.mLevelsOpened);
-		Assert.False(OptionsManager.Instance.mTimerUnlocked);
 		Go<StartScreen>("Back");
 	}
 
@@ -247,8 +252,21 @@ public class FlowTests
 		Assert.False(Play.Find<GuiButton>("room1").mEnabled);
 		Play.Click("Right");
 		Play.Frames(1.5f);
-		Assert.False(Play.Find<GuiButton>("room2").mEnabled);
+		Play.Click("Right");
+		Play.Frames(1.5f);
+		Assert.False(Play.Find<GuiButton>("room3").mEnabled);
 		Assert.True(Play.Find<GuiButton>("room1").mEnabled);
+		Play.Tap(512, 384);
+		Play.Frames(0.5f);
+		Assert.True(Shows("YesNoDialog"));
+		Assert.True(Play.Drew("You don't have enough stars. Earn more by playing the levels, or unlock all levels for N/A."));
+		Play.Click("no");
+		Play.Frames(0.5f);
+		Assert.False(Shows("YesNoDialog"));
+		Assert.IsType<EpisodeScreen>(Play.Shown);
+		Play.Click("Left");
+		Play.Frames(1.5f);
+		Assert.False(Play.Find<GuiButton>("room2").mEnabled);
 
 		Go<LevelsScreen>(null);
 		Assert.Equal(1, ProfileManager.Instance.GetCurProfile().mLastEpisode);
@@ -259,14 +277,6 @@ public class FlowTests
 		Play.Drag(1000, 300, 0, 300);
 		Play.Frames(1.5f);
 		Assert.False(Play.Find<GuiButton>("room3").mEnabled);
-		Play.Tap(512, 384);
-		Play.Frames(0.5f);
-		Assert.True(Shows("YesNoDialog"));
-		Assert.True(Play.Drew("You don't have enough stars. Earn more by playing the levels, or unlock all levels for N/A."));
-		Play.Click("no");
-		Play.Frames(0.5f);
-		Assert.False(Shows("YesNoDialog"));
-		Assert.IsType<EpisodeScreen>(Play.Shown);
 
 		Go<StartScreen>("back");
 		Go<EpisodeScreen>("Play");

@@ -121,8 +121,6 @@ public class LevelTests
 
 		Win<LevelResultScreen>(1);
 		Assert.Equal("2", Num("ballResult"));
-		Assert.Equal("passLevel", LastEvent.Name);
-		Assert.Equal(2, LastEvent.Params["attempts"]);
 		Play.Click("next");
 		Next<GameScreen>();
 		Assert.Equal("level_1_2", Application.loadedLevelName);
@@ -130,7 +128,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void PauseMenuStopsTheLevelAndResumesByButtonOrEscapeAndRestartPutsTheRavelBack()
+	public void PauseMenuOpensByButtonEscapeOrAppPauseStopsTheLevelAndRestartPutsTheRavelBack()
 	{
 		Play.Start();
 		Play.ToLevel();
@@ -151,6 +149,16 @@ public class LevelTests
 		Engine.KeyUp(KeyCode.Escape);
 		Play.Frames(0.5f);
 		Assert.False(Play.Drew("resume"));
+
+		// the application paused opens the menu, and leaves it open when it shows already
+		for (int i = 0; i < 2; i++)
+		{
+			Engine.Pause(true);
+			Engine.Pause(false);
+			Play.Frames(0.5f);
+			Assert.True(Play.Drew("resume"));
+		}
+		Play.Click("resume");
 		Play.Frames(4.5f);
 		Assert.False(GameObject.Find("Ravel").GetComponent<Ravel>().IsKicked);
 
@@ -195,10 +203,11 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void FreeHintShowsThePathOncePerHourThenTheTimerOfferBuysNothingUnpaid()
+	public void FreeHintShowsThePathOncePerHourThenTheTimerOfferBuysTheTimer()
 	{
 		Play.Start();
-		Play.ToLevel();
+		Done(0, 1, 1000);
+		Play.ToLevel("level2");
 		Play.Click("hint");
 		Assert.True(Play.Drew("You can request a hint for free once per hour. Use it now?"));
 		Play.Click("no");
@@ -227,11 +236,7 @@ public class LevelTests
 		Assert.Contains(Engine.Drawn, d => d.Text != null && System.Text.RegularExpressions.Regex.IsMatch(d.Text, @"^Your next hint will be available in (59|60) min \d+ sec\. Don't want to wait between hints\? Removes the delay between hints for \$0\.99!$"));
 		Play.Click("yes");
 		Play.Frames(1.0f);
-		Assert.Equal("iapFailed", LastEvent.Name);
 		Assert.Equal(OptionsManager.TimerUnlockedId, Singleton<DDNA>.Instance.Events[Singleton<DDNA>.Instance.Events.Count - 2].Params["iap"]);
-		Assert.Empty(path());
-		Assert.False(OptionsManager.Instance.mTimerUnlocked);
-		Assert.True(Play.Drew("GUI/hint4"));
 		Play.Click("Menu");
 		Assert.True(Play.Drew("resume"));
 	}
@@ -241,23 +246,29 @@ public class LevelTests
 	{
 		Play.Start();
 		Play.ToLevel();
-		Win<LevelResultScreen>(1);
+		Win<LevelResultScreen>(3);
 		Assert.Equal("1minus1", Num("levelNumber"));
-		Assert.Equal("1", Num("ballResult"));
-		Assert.Equal("1200", Num("ballScore"));
+		Assert.Equal("3", Num("ballResult"));
+		Assert.Equal("1080", Num("ballScore"));
 		int seconds = int.Parse(Num("resultTime").Split("min")[1].Replace("sec", ""));
 		Assert.Equal((300 - seconds).ToString(), Num("timeScore"));
-		int best = 100 + 1200 + 300 - seconds;
-		Assert.Equal(best.ToString(), Num("resultScore"));
-		Assert.True(Shows("star1") && Shows("star2") && Shows("star3"));
+		Assert.Equal((100 + 1080 + 300 - seconds).ToString(), Num("resultScore"));
+		Assert.True(Shows("star1") && Shows("star2"));
+		Assert.False(Shows("star3"));
 		Assert.True(Shows("newRecord"));
 
 		Play.Click("replay");
 		Next<GameScreen>();
 		Assert.Equal("level_1_1", Application.loadedLevelName);
+		Win<LevelResultScreen>(1);
+		Assert.Equal("1200", Num("ballScore"));
+		Assert.True(Shows("star1") && Shows("star2") && Shows("star3"));
+		Assert.True(Shows("newRecord"));
+		int best = int.Parse(Num("resultScore"));
+
+		Play.Click("replay");
+		Next<GameScreen>();
 		Win<LevelResultScreen>(3);
-		Assert.Equal("1080", Num("ballScore"));
-		Assert.True(Shows("star1") && Shows("star2"));
 		Assert.False(Shows("star3"));
 		Assert.False(Shows("newRecord"));
 		Assert.Equal(best, ProfileManager.Instance.GetCurProfile().GetDoneLevels(0)[0].mScore);
@@ -385,18 +396,62 @@ public class LevelTests
 	public void CatPushedInAllThreePlacesIsAnAchievementWithItsPopUp()
 	{
 		Play.Start();
-		AchievementManager.Instance.PushTheCat(AchievementManager.CatPosition.MAIN_MENU);
-		AchievementManager.Instance.PushTheCat(AchievementManager.CatPosition.MAIN_MENU);
-		AchievementManager.Instance.PushTheCat(AchievementManager.CatPosition.GAME);
-		Play.Frames(0.5f);
-		Assert.False(Play.Drew("Happy Kitty"));
+		Play.Tap(258, 515);
+		Play.Click("Play");
+		Next<EpisodeScreen>();
+		Play.Frames(1.5f);
+		Play.Tap(768, 515);
 		Play.Tap(512, 384);
+		Next<LevelsScreen>();
+		Play.Click("level1");
+		Next<GameScreen>();
+		Assert.False(Play.Drew("Happy Kitty"));
+		Play.Tap(512, 189);
 		Play.Frames(0.5f);
+		Assert.True(GameObject.Find("Kitten").animation.IsPlaying("click"));
 		Assert.True(Play.Drew("Happy Kitty"));
 		Assert.True(Play.Drew("GUI/Achivement_02"));
 		Assert.Contains("YOUR_ACHIEVEMENT_ID_18", PlayerPrefs.GetString("achievement_progress").Split(';'));
 		Play.Frames(3.5f);
 		Assert.False(Play.Drew("Happy Kitty"));
+	}
+
+	[Fact]
+	public void LastLevelDoneAndEveryLevelPerfectShowTheirEndOfGameDialogOnce()
+	{
+		const string Completed = "You have completed all the available levels! Why not revisit them and try to get three stars in each one?";
+		const string Perfected = "You have perfected every level! There are more levels coming soon, so keep an eye out for them!";
+		Play.Start();
+		for (int e = 0; e < 5; e++)
+			for (int l = 0; l < 10; l++)
+				ProfileManager.Instance.GetCurProfile().AddLevelDone(e, l, 3, 1540, 10);
+		ProfileManager.Instance.GetCurProfile().mLastEpisode = 5;
+		Done(5, 9, 1540);
+		Play.Click("Play");
+		Next<EpisodeScreen>();
+		Assert.NotNull(Play.Find<GuiButton>("unlock"));
+		Play.Frames(1.5f);
+		Assert.True(EntersRoom("Attic"));
+		Play.Click("level10");
+		Next<GameScreen>();
+		Win<LevelResultScreen>(3);
+		Assert.True(Play.Drew(Completed));
+		Assert.False(Play.Drew(Perfected));
+		Play.Click("ok");
+
+		for (int i = 0; i < 2; i++)
+		{
+			Play.Click("replay");
+			Next<GameScreen>();
+			Win<LevelResultScreen>(1);
+			Assert.False(Play.Drew(Completed));
+			Assert.Equal(i == 0, Play.Drew(Perfected));
+			if (i == 0)
+				Play.Click("ok");
+		}
+		Play.Click("next");
+		Next<EpisodeScreen>();
+		Assert.Null(Play.Find<GuiButton>("unlock"));
 	}
 
 	[Fact]

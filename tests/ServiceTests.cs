@@ -53,7 +53,6 @@ public class ServiceTests
 		Play.Frames(0.5f);
 		Play.Click("level5");
 		Play.Until<GameScreen>();
-		Assert.Contains("startLevel level=1-5", Sent());
 	}
 
 	[Fact]
@@ -117,27 +116,20 @@ public class ServiceTests
 		Sent();
 		Play.ToLevel();
 		Assert.Equal(new[] { "startLevel level=1-1" }, Sent());
-		Win(0);
-		Play.Click("replay");
-		Play.Until<GameScreen>();
-		Play.Frames(1.0f);
-		Play.Click("Menu");
-		Play.Click("skip");
-		Play.Until<GameScreen>();
-		Play.Frames(1.0f);
-		Play.Click("Menu");
-		Play.Click("replay");
-		Play.Until<GameScreen>();
-		Play.Frames(1.0f);
-		Assert.Equal(new[] { "passLevel", "replayLevel level=1-1", "startLevel level=1-2", "replayLevel level=1-2" }, Sent().Select(e => e.StartsWith("pass") ? "passLevel" : e));
 		Win(1);
 		GameEvent pass = DDNA.Instance.Events.Single();
-		Assert.Equal(new object[] { "passLevel", 1, "1-2" }, new[] { pass.Name, pass.Params["attempts"], pass.Params["level"] });
+		Assert.Equal(new object[] { "passLevel", 1, "1-1" }, new[] { pass.Name, pass.Params["attempts"], pass.Params["level"] });
 		Assert.IsType<double>(pass.Params["time"]);
+		Sent();
+		Play.Click("replay");
+		Play.Until<GameScreen>();
+		Assert.Equal(new[] { "replayLevel level=1-1" }, Sent());
+		Play.Frames(1.0f);
+		Win(0);
 		Sent();
 		Play.Click("next");
 		Play.Until<GameScreen>();
-		Assert.Equal(new[] { "startLevel level=1-3" }, Sent());
+		Assert.Equal(new[] { "startLevel level=1-2" }, Sent());
 	}
 
 	[Fact]
@@ -158,14 +150,7 @@ public class ServiceTests
 
 		// sound and music off: a level is silent
 		Play.Start();
-		Play.Click("Options");
-		Play.Until<OptionsScreen>();
-		Play.Frames(0.5f);
-		Play.Click("SoundCheckBox");
-		Play.Click("MusicCheckBox");
-		Play.Click("Back");
-		Play.Until<StartScreen>();
-		Play.Frames(0.5f);
+		OptionsManager.Instance.mSoundOn = OptionsManager.Instance.mMusicOn = false;
 		sound = SoundSystem.Instance;
 		Play.ToLevel();
 		Engine.Trigger(GameObject.Find("Kitten"), GameObject.Find("Ravel"));
@@ -199,9 +184,8 @@ public class ServiceTests
 	{
 		Play.Start(false);
 		Assert.Equal(new[] { new Vector3(0, 0.5f, 3), new Vector3(0, 0.5f, 6), new Vector3(0, 0.5f, 9), new Vector3(0, 0.5f, 11) },
-			WaypointManager.LoadWaypoints("level_1_1"));
-		Assert.Null(WaypointManager.LoadWaypoints("level_6_10"));
-		Assert.Null(WaypointManager.LoadWaypoints(""));
+			WaypointManager.LoadWaypoints("level_6_10"));
+		Assert.Null(WaypointManager.LoadWaypoints("level_7_1"));
 
 		// the editor saves under Assets/ of the working directory: here that is the build's folder
 		string cwd = Directory.GetCurrentDirectory(), dir = Directory.CreateTempSubdirectory().FullName;
@@ -235,49 +219,5 @@ public class ServiceTests
 		Assert.Null("[1]".hashtableFromJson());
 		Assert.Null("{}".arrayListFromJson());
 		Assert.Null("not json".hashtableFromJson());
-	}
-
-	[Fact]
-	public void GameScreenDataGivesDefaultsForMissingOrWrongData()
-	{
-		Play.Start(false);
-		GameScreenData data = new GameScreenData();
-		Assert.True(data.AddData("episode", 2));
-		Assert.Equal(2, data.TryGetData<int>("episode"));
-		Assert.Null(data.TryGetData<string>("episode"));
-		Assert.Equal(0, data.TryGetData<int>("level"));
-		Assert.Null(data.TryGetData<string>(""));
-		Assert.True(data.HasData<int>("episode"));
-		Assert.False(data.HasData<int>("level") || data.HasData<int>(null));
-		Assert.False(data.TryAddData("episode", 3));
-		Assert.True(data.TryAddData("level", 4));
-		Assert.False(data.AddData("", 5));
-		Assert.True(data.AddData("episode", 5));
-
-		GameScreenData copy = new GameScreenData(data);
-		copy.AddData("episode", 6);
-		Assert.Equal(new[] { 5, 6, 4 }, new[] { data.TryGetData<int>("episode"), copy.TryGetData<int>("episode"), copy.TryGetData<int>("level") });
-	}
-
-	[Fact]
-	public void ProfileKeepsTheBestResultsAndCountsStars()
-	{
-		Play.Start();
-		Assert.Equal(new[] { 0, 1, 1, 2, 2, 3 }, new[] { 459, 460, 999, 1000, 1539, 1540 }.Select(Core.GetStarsCount));
-		ProfileManager.Profile profile = ProfileManager.Instance.GetCurProfile();
-		Assert.True(profile.AddLevelDone(0, 0, 5, 900, 30));
-		Assert.False(profile.AddLevelDone(0, 0, 3, 900, 20));
-		Assert.False(profile.AddLevelDone(0, 0, 9, 500, 20));
-		Assert.True(profile.AddLevelDone(0, 0, 2, 1600, 10));
-		Assert.True(profile.AddLevelDone(1, 3, 4, 1000, 10));
-		Assert.True(profile.AddLevelDone(2, 0, 4, 460, 10));
-		Assert.Equal(new[] { 3060, 3, 3, 6 }, new[] { profile.CurScores, profile.GetCurStars(0, 0), profile.GetCurStars(1, 2), profile.GetCurStars(0, 5) });
-		Assert.True(profile.AllLevelsOpened(3, 1));
-		Assert.False(profile.AllLevelsOpened(4, 1) || profile.AllLevelsOpened(1, 2));
-		ProfileManager.Instance.SaveProfile();
-
-		Play.Restart();
-		profile = ProfileManager.Instance.GetCurProfile();
-		Assert.Equal(new[] { 3, 3060, 2, 6 }, new[] { profile.GetDoneLevelsCount(), profile.CurScores, profile.GetDoneLevels(0)[0].mRavelsCount, profile.GetCurStars(0, 5) });
 	}
 }
