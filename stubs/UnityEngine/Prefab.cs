@@ -95,6 +95,7 @@ namespace UnityEngine
 				Object asset = Resources.Load(_value);
 				return _type.IsInstanceOfType(asset) ? asset : null;
 			}
+			// a Rect: x,y,width,height
 			float[] n = Array.ConvertAll(_value.Split(','), _s => float.Parse(_s, CultureInfo.InvariantCulture));
 			return new Rect(n[0], n[1], n[2], n[3]);
 		}
