@@ -11,6 +11,16 @@ public class FlowTests
 		return Play.Find<BaseDialog>(_dialog) != null;
 	}
 
+	// The yes/no dialog shows _question; "no" closes it
+	static void AnswerNo(string _question)
+	{
+		Assert.True(Shows("YesNoDialog"));
+		Assert.True(Play.Drew(_question));
+		Play.Click("no");
+		Play.Frames(1.0f);
+		Assert.False(Shows("YesNoDialog"));
+	}
+
 	// What the game logs while _act runs
 	static string Log(Action _act)
 	{
@@ -82,11 +92,7 @@ public class FlowTests
 		Play.Start();
 		Engine.KeyUp(KeyCode.Escape);
 		Play.Frames(0.5f);
-		Assert.True(Shows("YesNoDialog"));
-		Assert.True(Play.Drew("Do you want to quit the game?"));
-		Play.Click("no");
-		Play.Frames(1.0f);
-		Assert.False(Shows("YesNoDialog"));
+		AnswerNo("Do you want to quit the game?");
 		Assert.False(Engine.QuitRequested);
 		Assert.IsType<StartScreen>(Play.Shown);
 
@@ -258,11 +264,7 @@ public class FlowTests
 		Assert.True(Play.Find<GuiButton>("room1").mEnabled);
 		Play.Tap(512, 384);
 		Play.Frames(0.5f);
-		Assert.True(Shows("YesNoDialog"));
-		Assert.True(Play.Drew("You don't have enough stars. Earn more by playing the levels, or unlock all levels for N/A."));
-		Play.Click("no");
-		Play.Frames(0.5f);
-		Assert.False(Shows("YesNoDialog"));
+		AnswerNo("You don't have enough stars. Earn more by playing the levels, or unlock all levels for N/A.");
 		Assert.IsType<EpisodeScreen>(Play.Shown);
 		Play.Click("Left");
 		Play.Frames(1.5f);
@@ -303,9 +305,7 @@ public class FlowTests
 
 		Play.Click("level5");
 		Play.Frames(0.5f);
-		Assert.True(Play.Drew("Unlock all levels for N/A?"));
-		Play.Click("no");
-		Play.Frames(0.5f);
+		AnswerNo("Unlock all levels for N/A?");
 		Assert.IsType<LevelsScreen>(Play.Shown);
 
 		Go<EpisodeScreen>("back");

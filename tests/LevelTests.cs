@@ -75,6 +75,14 @@ public class LevelTests
 		Play.Restart();
 	}
 
+	// A new game with the first room's nine levels done with that score, in its tenth level
+	static void ToTenthLevel(int _score)
+	{
+		Play.Start();
+		Done(0, 9, _score);
+		Play.ToLevel("level10");
+	}
+
 	static bool DoorClosed(int _door)
 	{
 		return GameObject.Find("MainMenu/Door" + _door + "/Closed") != null;
@@ -314,9 +322,7 @@ public class LevelTests
 	[Fact]
 	public void TenthLevelAsksForRatingNotNowAsksAgainInTheNextRoomReachedWithEnoughStars()
 	{
-		Play.Start();
-		Done(0, 9, 1000);
-		Play.ToLevel("level10");
+		ToTenthLevel(1000);
 		Win<RateUsScreen>(3);
 		Assert.True(Play.Drew("notnow"));
 		Play.Click("notnow");
@@ -343,9 +349,7 @@ public class LevelTests
 	[Fact]
 	public void TenthLevelWithTooFewStarsStaysInTheRoomAndDontAskNeverAsksAgain()
 	{
-		Play.Start();
-		Done(0, 9, 460);
-		Play.ToLevel("level10");
+		ToTenthLevel(460);
 		Win<RateUsScreen>(1);
 		Play.Click("dontAsk");
 		Assert.Equal(-1, PlayerPrefs.GetInt("rated"));
@@ -367,9 +371,7 @@ public class LevelTests
 	[Fact]
 	public void RateUsLowStarsThankThenGoOnAndHighStarsOpenTheStore()
 	{
-		Play.Start();
-		Done(0, 9, 1000);
-		Play.ToLevel("level10");
+		ToTenthLevel(1000);
 		Win<RateUsScreen>(1);
 		Play.Click("Star2");
 		Assert.True(Shows("panelThx"));
@@ -382,9 +384,7 @@ public class LevelTests
 		Next<LevelResultScreen>();
 		Assert.Null(Engine.OpenedUrl);
 
-		Play.Start();
-		Done(0, 9, 1000);
-		Play.ToLevel("level10");
+		ToTenthLevel(1000);
 		Win<RateUsScreen>(1);
 		Play.Click("Star5");
 		Assert.Contains("play.google.com", Engine.OpenedUrl);
