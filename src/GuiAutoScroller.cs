@@ -37,7 +37,7 @@ public class GuiAutoScroller : GuiScroller
             _y = base.transform.position.y;
             _x = base.transform.position.x;
 
-            if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.HORIZONTAL)
+            if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.VERTICAL)
                 _y += mSpeed * Time.deltaTime;
             else
                 _x += mSpeed * Time.deltaTime;
@@ -49,7 +49,7 @@ public class GuiAutoScroller : GuiScroller
                 _y = base.transform.localPosition.y;
                 _x = base.transform.localPosition.x;
 
-                if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.HORIZONTAL)
+                if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.VERTICAL)
                 {
                     if (mSpeed < 0.0f)
                         _y = mMaxY;
@@ -64,7 +64,7 @@ public class GuiAutoScroller : GuiScroller
                         _x = mMinX;
                 }
 
-                base.transform.localPosition = new Vector3(_x, _y, base.transform.position.z);
+                base.transform.localPosition = new Vector3(_x, _y, base.transform.localPosition.z);
 
                 mPause = true;
                 mEndTime = Time.time + mPauseTime;

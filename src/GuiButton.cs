@@ -97,13 +97,13 @@ public class GuiButton : GuiElement
 
         if (!mEnabled)
         {
-            mAnimation.SetTexture(mDisabledTexture);
+            mAnimation.SetTexture(mDisabledTexture != null ? mDisabledTexture : mTexture);
         }
     }
 
     public void SetEnabled(bool _enabled)
     {
-        if( mEnabled == _enabled )
+        if( mEnabled == _enabled && !AnimationPlaying )
             return;
 
         base.SetEnabled(_enabled);

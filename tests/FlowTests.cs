@@ -303,6 +303,17 @@ public class FlowTests
 		Assert.Equal("GUI/LevelsScreen/level_icon2", Play.Find<GuiButton>("level4").mTexture.name);
 		Assert.Equal("GUI/LevelsScreen/level_closed", Play.Find<GuiButton>("level5").mTexture.name);
 
+		// a room of nine levels: its tenth button is a filler, hidden
+		Episode nine = LevelSetParser.GetLevelSet("Xml/Levels").Episodes[0];
+		nine.Levels.RemoveAt(9);
+		GameScreenData data = new GameScreenData();
+		data.AddData<Episode>("episode", nine);
+		data.AddData<int>("curEpisode", 0);
+		Play.Core.GetComponent<Core>().ShowScreen<LevelsScreen>(data);
+		Play.Frames(0.5f);
+		Assert.Equal("GUI/LevelsScreen/level_closed", Play.Find<GuiButton>("level9").mTexture.name);
+		Assert.Null(Play.Find<GuiButton>("level10"));
+
 		Play.Click("level5");
 		Play.Frames(0.5f);
 		AnswerNo("Unlock all levels for N/A?");

@@ -124,6 +124,23 @@ public class GuiTests
 		Assert.True(Play.Drew("off"));
 		Press(800, 450, 800, 450);
 		Assert.Equal(new[] { "begin Go" }, mScreen.Log);
+		button.SetTextures(Tex("new"), Tex("newDown"));	// none for disabled: the normal one
+		Play.Run(1);
+		Assert.True(Play.Drew("new"));
+
+		// disabled and enabled again while its show animation plays: enabled after it
+		GuiButton shown = Gui<GuiButton>("Shown", 700, 550, 200, 100, b =>
+		{
+			Animation animation = b.gameObject.AddComponent<Animation>();
+			animation.playAutomatically = false;
+			animation.AddClip(new AnimationClip("In", 0.5f), "In");
+			b.mStartAnimation = "In";
+		});
+		Play.Run(1);
+		shown.SetEnabled(false);
+		shown.SetEnabled(true);
+		Play.Run(20);
+		Assert.True(shown.mEnabled);
 	}
 
 	[Fact]
@@ -226,6 +243,7 @@ public class GuiTests
 		GameObject ticker = new GameObject("Ticker");
 		ticker.active = false;
 		GuiAutoScroller auto = ticker.AddComponent<GuiAutoScroller>();
+		auto.mAutoScrollDirection = GuiAutoScroller.ScrollDirection.VERTICAL;
 		auto.mSpeed = 0.3f;
 		auto.mMaxY = 0.2f;
 		auto.mPauseTime = 1.0f;

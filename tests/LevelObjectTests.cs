@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -152,6 +154,40 @@ public class LevelObjectTests
 		Assert.Equal(-3.0f, movable.transform.position.x, 3);
 		Engine.Trigger(button, Ravel);
 		Assert.Equal(0.125f, spin.time, 3);
+
+		Restart();	// while the fliper flips
+		Play.Run(40);
+		Assert.Equal(0.0f, fliper.mHolder.transform.eulerAngles.y, 1);
+		fliper.mOneWay = true;
+		for (int i = 0; i < 2; i++)
+		{
+			Engine.Trigger(button, Ravel);
+			Play.Run(40);
+		}
+		Assert.Equal(180.0f, fliper.mHolder.transform.eulerAngles.y, 1);
+		Restart();
+		Assert.Equal(0.0f, fliper.mHolder.transform.eulerAngles.y, 1);
+	}
+
+	[Fact]
+	public void KittenWithASleepEffectAndNoCustomOnesSleepsOn()
+	{
+		Play.Start();
+		Play.ToLevel();
+		GameObject cat = Root("Kitten2", 3, 9);
+		Clips(cat, "idle");
+		cat.AddComponent<AnimationManager>().mAnimationDatas.Add(new AnimationManager.AnimationData { mId = "idle", mState = AnimationManager.State.IDLE, mWeight = 1.0f });
+		Kitten kitten = cat.AddComponent<Kitten>();
+		kitten.mSleepEffect = Child(cat, "Zzz", 0);
+		ParticleEmitter zzz = kitten.mSleepEffect.AddComponent<ParticleEmitter>();
+		cat.active = true;
+		TextWriter old = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		Play.Run(5);
+		Console.SetOut(old);
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.True(zzz.emit);
 	}
 
 	[Fact]

@@ -271,6 +271,7 @@ public class LevelTests
 		Win<LevelResultScreen>(1);
 		Assert.Equal("1200", Num("ballScore"));
 		Assert.True(Shows("star1") && Shows("star2") && Shows("star3"));
+		Assert.Equal(346.0f, Play.Find<GuiPanel>("Progress").mGuiRect.width);
 		Assert.True(Shows("newRecord"));
 		int best = int.Parse(Num("resultScore"));
 
@@ -452,6 +453,22 @@ public class LevelTests
 		Play.Click("next");
 		Next<EpisodeScreen>();
 		Assert.Null(Play.Find<GuiButton>("unlock"));
+	}
+
+	[Fact]
+	public void FinalResultCountsThePlayersScoresUpThenNextGoesToTheMainMenu()
+	{
+		Play.Start();
+		Done(0, 2, 600);
+		Play.Core.GetComponent<Core>().ShowScreen<FinalResultScreen>(new GameScreenData());
+		Play.Frames(4.5f);	// a 3 s wait, then half of the 3 s count
+		Assert.False(Play.Drew("0") || Play.Drew("1200"));
+		Play.Click("next");
+		Assert.IsType<FinalResultScreen>(Play.Shown);
+		Play.Frames(2.0f);
+		Assert.True(Play.Drew("1200"));
+		Play.Click("next");
+		Play.Until<StartScreen>();
 	}
 
 	[Fact]

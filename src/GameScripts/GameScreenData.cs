@@ -50,7 +50,7 @@ public class GameScreenData
             return false;
         }
 
-        if (mData.ContainsKey(_id))
+        if (mData.ContainsKey(_id) && mData[_id] is T)
         {
             return true;
         }

@@ -11,7 +11,7 @@ public class FinalResultScreen : BaseGameScreen {
     {
         base.SetData(_data, _screens);
         mScreenData = new GameScreenData();
-        mFinalScore = ProfileManager.Instance.GetCurProfile().CurScores;
+        mCurScore = ProfileManager.Instance.GetCurProfile().CurScores;
     }
 
 	private GuiLabel mScore;

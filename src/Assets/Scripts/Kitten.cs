@@ -114,7 +114,7 @@ public class Kitten : MonoBehaviour
 		}
 		else
 		{
-			if (mSleepParticles != null && mNextSwitch < Time.time)
+			if (mSleepParticles != null && mSleepCustomEffects.Count > 0 && mNextSwitch < Time.time)
 			{
 				 //Add custom effect
 				if (!mCustomPlay)

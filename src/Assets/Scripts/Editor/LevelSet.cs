@@ -29,6 +29,7 @@ public class LevelSetParser
 
             foreach (XmlNode level in episode.ChildNodes)
             {
+                if (level.NodeType != XmlNodeType.Element) continue;
                 string buttonId = level.Attributes["buttonId"].Value;
                 string sceneId  = level.Attributes["sceneId"].Value;
                 

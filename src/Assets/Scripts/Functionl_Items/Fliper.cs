@@ -16,10 +16,16 @@ public class Fliper : Switchable
 	// Orientation to flip
 	private Vector3 mTargetAngle = Vector3.zero;
 	private Vector3 mStartAngle = Vector3.zero;
+	private Vector3 mDefaultAngle = Vector3.zero;
 		
 	// Flipper state
 	public bool mOneWay = false;
 	private bool mInFlip = false;
+	
+	public void Start()
+	{
+		mDefaultAngle = mHolder.transform.eulerAngles;
+	}
 	
 	// Set fliper state
 	public override void Switch(bool _on)
@@ -79,7 +85,7 @@ public class Fliper : Switchable
 	
 	public override void SetDefaultState()
 	{
-		if (mCurState == mDefaultState)
+		if (mCurState == mDefaultState && !mInFlip && !mOneWay)
 		{
 			return;
 		}
@@ -88,6 +94,7 @@ public class Fliper : Switchable
 		base.SetDefaultState();
 		
 		// Reset to default angle
-		mHolder.transform.eulerAngles = mStartAngle;
+		mInFlip = false;
+		mHolder.transform.eulerAngles = mDefaultAngle;
 	}
 }

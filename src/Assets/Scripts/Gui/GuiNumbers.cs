@@ -122,9 +122,9 @@ public class GuiNumbers : GuiElement {
                 TexInfo temp = new TexInfo();
                 temp.mTexture = mTextures[mText[i]];
                 temp.mRect = new Rect(startPos, mRect.y, temp.mTexture.width * Core.YRate * scale.x, mRect.height);
-                startPos += (temp.mTexture.width * Core.YRate);
+                startPos += (temp.mTexture.width * Core.YRate * scale.x);
                 startPos += (mSymbolOffset * Core.YRate);
-                mTotalWeight += (temp.mTexture.width + mSymbolOffset);
+                mTotalWeight += (temp.mTexture.width * scale.x + mSymbolOffset);
                 mToDraw.Add(temp);
             }
             if (mText[i] == ' ') {

@@ -65,8 +65,8 @@ public class GuiPanel : GuiElement {
             base.Resize();
             mRect.x = 0;
             mRect.y = 0;
-            mRect.width = mTexture.width;
-            mRect.height = mTexture.height;
+            mRect.width = (mTexture != null) ? mTexture.width : 0;
+            mRect.height = (mTexture != null) ? mTexture.height : 0;
             ScaleRect(ref mRect); // другие разрешения
             mScreenRect.y = mScreenRect.x = 0.0f;
             mScreenRect.height = mScreenRect.width = 1.0f;

@@ -204,7 +204,7 @@ public class LevelResultScreen : BaseGameScreen
             {
                 mProgressPanel.mGuiRect.width = mStar2ProgressBegin + ( mFinalScore - Core.mStarScores1) / (Core.mStarScores2 - Core.mStarScores1) * (mStar2ProgressEnd - mStar2ProgressBegin);
             }
-            else if (mFinalScore >= Core.mStarScores2 && mFinalScore < Core.mStarScores3)
+            else if (mFinalScore >= Core.mStarScores2)
             {
                 mProgressPanel.mGuiRect.width = mStar3ProgressBegin + (mFinalScore - Core.mStarScores2) / (Core.mStarScores3 - Core.mStarScores2) * (mStar3ProgressEnd - mStar3ProgressBegin);
             }      

@@ -61,6 +61,7 @@ public class BaseDialog : BaseGameScreen, IDialog
 		}
 		else
 		{
+			mAnimationPlaying = false;
 			gameObject.SetActiveRecursively( true );
 			
 			if ( mMainElementForAnimation != null && !string.IsNullOrEmpty(mMainElementForAnimation.mStartAnimation) ) 

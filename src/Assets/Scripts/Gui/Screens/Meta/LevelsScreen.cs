@@ -116,7 +116,7 @@ public class LevelsScreen : BaseGameScreen
                 {
                     button.SetTextures(icon, iconDown);
                 }
-                else if ((level == null && maxId >= mEpisodeData.Levels.IndexOf(current)) || OptionsManager.Instance.mLevelsOpened) //next level to play, or all levels bought
+                else if (current != null && ((level == null && maxId >= mEpisodeData.Levels.IndexOf(current)) || OptionsManager.Instance.mLevelsOpened)) //next level to play, or all levels bought
                 {
                     button.SetTextures(icon, iconDown);
                 }
