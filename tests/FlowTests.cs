@@ -1,6 +1,4 @@
 // The menus around the game: start, main menu, options, credits, EULA, comics, rooms and levels.
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -19,23 +17,6 @@ public class FlowTests
 		Play.Click("no");
 		Play.Frames(1.0f);
 		Assert.False(Shows("YesNoDialog"));
-	}
-
-	// What the game logs while _act runs
-	static string Log(Action _act)
-	{
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			_act();
-		}
-		finally
-		{
-			Console.SetOut(old);
-		}
-		return log.ToString();
 	}
 
 	// A new game with the first room's levels done with these scores and _lastRoom entered last, started again on it
@@ -109,7 +90,7 @@ public class FlowTests
 		Play.Start();
 		foreach (string button in new[] { "Achievements", "Leaderboards" })
 		{
-			string log = Log(() => { Play.Click(button); Play.Frames(1.0f); });
+			string log = Play.Log(() => { Play.Click(button); Play.Frames(1.0f); });
 			Assert.Contains("Social authenticate: False", log);
 			Assert.DoesNotContain("[social]", log);
 			Assert.IsType<StartScreen>(Play.Shown);

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -181,12 +179,7 @@ public class LevelObjectTests
 		kitten.mSleepEffect = Child(cat, "Zzz", 0);
 		ParticleEmitter zzz = kitten.mSleepEffect.AddComponent<ParticleEmitter>();
 		cat.active = true;
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		Play.Run(5);
-		Console.SetOut(old);
-		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.DoesNotContain("Exception", Play.Log(() => Play.Run(5)));
 		Assert.True(zzz.emit);
 	}
 

@@ -1,4 +1,5 @@
 // Starts the game on the host's first scene and drives it as a player would: the engine's frames and input.
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -91,6 +92,23 @@ static class Play
 		Engine.Frame(Step);
 		Engine.PointerUp(_toX, _toY);
 		Engine.Frame(Step);
+	}
+
+	// What the game logs while _act runs
+	public static string Log(Action _act)
+	{
+		TextWriter old = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			_act();
+		}
+		finally
+		{
+			Console.SetOut(old);
+		}
+		return log.ToString();
 	}
 
 	public static bool Drew(string _text)
