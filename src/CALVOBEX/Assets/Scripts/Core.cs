@@ -57,7 +57,7 @@ public class Core : MonoBehaviour
 		
 		// Setup font depending on screen resolution
 		int lastHeight = Screen.height >= Screen.width ? Screen.width : Screen.height;
-		YRate = (float)lastHeight / mDefaultHeight;
+		YRate = lastHeight / mDefaultHeight;
 		mFonts.Sort(delegate(FontElement _element, FontElement _fontElement) {
 			return _element.mScrenHeight.CompareTo(_fontElement.mScrenHeight);
 		});
@@ -268,7 +268,7 @@ public class Core : MonoBehaviour
 			int levelIndex = mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel);
 			
 			Dictionary<string, object> parameters = new Dictionary<string, object>();
-			parameters.Add("level", string.Format(format:"{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
+			parameters.Add("level", string.Format("{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
 			Statistic.SendEvent("startLevel", parameters);
 			mLevelManager.LoadLevel(mCurLevel.SceneId);
 			BeginLoading(_screenData, mCurLevel.SceneId);
@@ -313,7 +313,7 @@ public class Core : MonoBehaviour
 		{
 			int levelIndex = mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel);
 			Dictionary<string, object> parameters = new Dictionary<string, object>();
-			parameters.Add("level", string.Format(format:"{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
+			parameters.Add("level", string.Format("{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
 			Statistic.SendEvent("replayLevel", parameters);
 			mLevelManager.ReloadLevel(mCurLevel.SceneId);
 			BeginLoading(_screenData, mCurLevel.SceneId);
@@ -349,7 +349,7 @@ public class Core : MonoBehaviour
 			{
 				int levelIndex = mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel);
 				Dictionary<string, object> parameters = new Dictionary<string, object>();
-				parameters.Add("level", string.Format(format:"{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
+				parameters.Add("level", string.Format("{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
 				Statistic.SendEvent("startLevel", parameters);
 				mLevelManager.LoadLevel(mCurLevel.SceneId);
 				BeginLoading(_screenData, mCurLevel.SceneId);
@@ -363,7 +363,7 @@ public class Core : MonoBehaviour
 			// calc score
 			int levelIndex = mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel);
 			Dictionary<string, object> parameters = new Dictionary<string, object>();
-			string levelName = string.Format(format:"{0}-{1}", (mCurEpisode+1), (levelIndex+1));
+			string levelName = string.Format("{0}-{1}", (mCurEpisode+1), (levelIndex+1));
 			parameters.Add("attempts", ravelsCount);
 			parameters.Add("time", time.TotalSeconds);
 			parameters.Add("level", levelName);
@@ -396,7 +396,7 @@ public class Core : MonoBehaviour
 			}
 			numLevel += levelIndex;
 			
-			_screenData.AddData<string>("curLevel", string.Format(format:"{0}-{1}", (mCurEpisode+1), numLevel));
+			_screenData.AddData<string>("curLevel", string.Format("{0}-{1}", (mCurEpisode+1), numLevel));
 			_screenData.AddData<int>("levelIndex", levelIndex);
 			_screenData.AddData<int>("score", resultScore);
 			_screenData.AddData<int>("timeBonus", timeScore);
@@ -476,7 +476,7 @@ public class Core : MonoBehaviour
 		{
 			int levelIndex = mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel);
 			Dictionary<string, object> parameters = new Dictionary<string, object>();
-			parameters.Add("level", string.Format(format:"{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
+			parameters.Add("level", string.Format("{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
 			Statistic.SendEvent("replayLevel", parameters);
 			mLevelManager.ReloadLevel(mCurLevel.SceneId);
 			BeginLoading(_screenData, mCurLevel.SceneId);
@@ -524,7 +524,7 @@ public class Core : MonoBehaviour
 		{
 			int levelIndex = mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel);
 			Dictionary<string, object> parameters = new Dictionary<string, object>();
-			parameters.Add("level", string.Format(format:"{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
+			parameters.Add("level", string.Format("{0}-{1}", (mCurEpisode+1), (levelIndex+1)));
 			Statistic.SendEvent("startLevel", parameters);
 			mLevelManager.LoadLevel(mCurLevel.SceneId);
 			BeginLoading(_screenData, mCurLevel.SceneId);
