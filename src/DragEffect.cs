@@ -57,7 +57,6 @@ public class DragEffect : MonoBehaviour
         mCurDistance = (mTargetPos - mStartPos).magnitude;
         renderer.material.SetTextureScale(mTextureName, new Vector2(mCurDistance / mTileSize, 1.0f));
 
-        Color col = Color.Lerp(mColorMin, mColorMax, mCurDistance / mMaxDistance);
-        renderer.material.color = col;
+        renderer.material.color = Color.Lerp(mColorMin, mColorMax, mCurDistance / mMaxDistance);
     }
 }

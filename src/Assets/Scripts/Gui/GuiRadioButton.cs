@@ -70,8 +70,7 @@ public class GuiRadioButton : GuiElement {
             }
         } else if (Event.current.type == EventType.mouseDown && mRect.Contains(Event.current.mousePosition)) {
             for (int i = 0; i < mButtonRects.Count; i++) {
-                Rect temp = mButtonRects[i];
-                if (temp.Contains(Event.current.mousePosition) || mTextRects[i].Contains(Event.current.mousePosition)) {
+                if (mButtonRects[i].Contains(Event.current.mousePosition) || mTextRects[i].Contains(Event.current.mousePosition)) {
                     mChecked = i;
                     if (mCurrentGameScreen) {
                         mCurrentGameScreen.OnChecked(this.name, mChecked);

@@ -134,8 +134,7 @@ public class GameCamera : MonoBehaviour
 			if (transform.position == _newPos)
 				return;
 			
-			Vector3 smooth = Vector3.SmoothDamp(transform.position, _newPos, ref mVelocity, mSmoothTime);
-			transform.position = smooth;
+			transform.position = Vector3.SmoothDamp(transform.position, _newPos, ref mVelocity, mSmoothTime);
 		
 			// Recalc frustum planes
 			mFrustumPlanes = GeometryUtility.CalculateFrustumPlanes(mCamera);

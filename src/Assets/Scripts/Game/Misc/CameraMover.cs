@@ -76,8 +76,7 @@ public class CameraMover : MonoBehaviour
 	{
 		if (transform.position != mNextCamPosition)
 		{
-			Vector3 pos = Vector3.Lerp(transform.position, mNextCamPosition, Time.deltaTime * mSpeed);
-			transform.position = pos;
+			transform.position = Vector3.Lerp(transform.position, mNextCamPosition, Time.deltaTime * mSpeed);
 
 			if ((transform.position - mNextCamPosition).sqrMagnitude <= 0.001f)
 			{
@@ -126,8 +125,7 @@ public class CameraMover : MonoBehaviour
 				return;
 			}
 
-			Vector3? mousePos = mMousePrevPos;
-			if (mousePos != null)
+			if (mMousePrevPos != null)
 			{
 				Vector3? a = GetGroundCollision(Input.mousePosition);
 				Vector3? b = GetGroundCollision(mMousePrevPos.Value);

@@ -42,11 +42,11 @@ public class LevelsScreen : BaseGameScreen
             if (one.name == "Stars") { one.mText = starts.ToString(); one.Resize(); break; }
         }
        
-        mYesNoDialog = mCurrentObject.GetComponentInChildren<YesNoDialog>() as YesNoDialog;
+        mYesNoDialog = mCurrentObject.GetComponentInChildren<YesNoDialog>();
 
         mYesNoDialog.OnButtonClick += DialogButtonClick;
 
-        mConnectionDialog = mCurrentObject.GetComponentInChildren<AppStoreConnectionDialog>() as AppStoreConnectionDialog;
+        mConnectionDialog = mCurrentObject.GetComponentInChildren<AppStoreConnectionDialog>();
         if( mConnectionDialog == null )
             Debug.LogError("no AppStoreConnectionDialog in screen");
 

@@ -33,13 +33,13 @@ public class OptionsScreen : BaseGameScreen
             else if (one.name == "NotificationCheckBox") { mNotificationCheckBox = one; }
         }
 
-        mYesNoDialog = mCurrentObject.GetComponentInChildren<YesNoDialog>() as YesNoDialog;
+        mYesNoDialog = mCurrentObject.GetComponentInChildren<YesNoDialog>();
 
         mSoundCheckBox.mChecked = OptionsManager.Instance.mSoundOn;
         mMusicCheckBox.mChecked = OptionsManager.Instance.mMusicOn;
         mNotificationCheckBox.mChecked = OptionsManager.Instance.mNotificationsOn;
 
-        mConnectionDialog = mCurrentObject.GetComponentInChildren<AppStoreConnectionDialog>() as AppStoreConnectionDialog;
+        mConnectionDialog = mCurrentObject.GetComponentInChildren<AppStoreConnectionDialog>();
         if (mConnectionDialog == null)
             Debug.LogError("no AppStoreConnectionDialog in screen");
     }

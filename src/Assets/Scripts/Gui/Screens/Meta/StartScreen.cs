@@ -21,7 +21,7 @@ public class StartScreen : BaseGameScreen
         mAchievementsButton = mCurrentObject.transform.Find("Board/Achievements").gameObject;
         mLeaderbordsButton = mCurrentObject.transform.Find("Board/Leaderboards").gameObject;
         
-        mYesNoDialog = mCurrentObject.GetComponentInChildren<YesNoDialog>() as YesNoDialog;
+        mYesNoDialog = mCurrentObject.GetComponentInChildren<YesNoDialog>();
     }
 
     public override void OnEscape()
