@@ -163,15 +163,15 @@ public class GuiElement : MonoBehaviour
         }
         else
         {
-            Vector3 _pos1 = new Vector3(
+            Vector3 _scaledOffset = new Vector3(
                     (_parentGui.ScaledRect.x + _parentGui.ScaledRect.width / 2 - (ScaledRect.x + ScaledRect.width / 2)) * ParentScale.x,
                     (_parentGui.ScaledRect.y + _parentGui.ScaledRect.height / 2 - (ScaledRect.y + ScaledRect.height / 2)) * ParentScale.y);
-            Vector3 _pos2 = new Vector3(
+            Vector3 _offset = new Vector3(
                 (_parentGui.ScaledRect.x + _parentGui.ScaledRect.width / 2 - (ScaledRect.x + ScaledRect.width / 2)),
                 (_parentGui.ScaledRect.y + _parentGui.ScaledRect.height / 2 - (ScaledRect.y + ScaledRect.height / 2)));
             Vector3 _deltaPos = new Vector3();
-            _deltaPos.x = _pos1.x - _pos2.x;
-            _deltaPos.y = _pos1.y - _pos2.y;
+            _deltaPos.x = _scaledOffset.x - _offset.x;
+            _deltaPos.y = _scaledOffset.y - _offset.y;
 
             mRect.x -= (_deltaPos.x + ParentDeltaPos.x);
             mRect.y -= (_deltaPos.y + ParentDeltaPos.y);
@@ -184,27 +184,27 @@ public class GuiElement : MonoBehaviour
         #endregion
     }
 
-    void SetChildGuiScale(GuiElement _childGui)
+    void SetChildGuiScale(GuiElement _parentGui)
     {
         List<GuiElement> _guiChildList = new List<GuiElement>();
 
-        for (int i = 0, imax = _childGui.transform.GetChildCount(); i < imax; ++i)
+        for (int i = 0, imax = _parentGui.transform.GetChildCount(); i < imax; ++i)
         {
-            GuiElement _childGui2 = _childGui.transform.GetChild(i).GetComponent<GuiElement>();            
-            if (_childGui2 != null)
+            GuiElement _childGui = _parentGui.transform.GetChild(i).GetComponent<GuiElement>();            
+            if (_childGui != null)
             {
-                _guiChildList.Add(_childGui2);
+                _guiChildList.Add(_childGui);
             }
         }
 
-        foreach (GuiElement _childGui2 in _guiChildList)
+        foreach (GuiElement _childGui in _guiChildList)
         {
-            _childGui2.ParentScale = _childGui.ParentScale;
-            Vector3 _scaleVec = _childGui2.ParentScale;
-            _scaleVec.Scale(_childGui.transform.localScale);
-            _childGui2.ParentScale = _scaleVec;
-            _childGui2.Resize();
-            SetChildGuiScale(_childGui2);
+            _childGui.ParentScale = _parentGui.ParentScale;
+            Vector3 _scaleVec = _childGui.ParentScale;
+            _scaleVec.Scale(_parentGui.transform.localScale);
+            _childGui.ParentScale = _scaleVec;
+            _childGui.Resize();
+            SetChildGuiScale(_childGui);
         }
     }
 

@@ -36,10 +36,10 @@ public class LoadingRenderer : MonoBehaviour {
         if (mLevelManager == null)
             return;
 
-        float index = Mathf.Lerp(0f, mLevelManager.GetLoadProgress(), (Time.time - mStartTime) / (LevelManager.GetWaitTime() - mWaitTime));
-        mRavelButton.mGuiRect.x = mStartX + index * mDistance;
+        float progress = Mathf.Lerp(0f, mLevelManager.GetLoadProgress(), (Time.time - mStartTime) / (LevelManager.GetWaitTime() - mWaitTime));
+        mRavelButton.mGuiRect.x = mStartX + progress * mDistance;
         
-        if (index >= 1f && !mKittenButton.mEnabled) {
+        if (progress >= 1f && !mKittenButton.mEnabled) {
             mRavelButton.SetEnabled(false);
             mKittenButton.SetEnabled(true);
         } 

@@ -46,9 +46,9 @@ public class GuiNumbers : GuiElement {
     private List<TexInfo> mToDraw = new List<TexInfo>();
 
     /// <summary>
-    /// Total weight of written symbols.
+    /// Total width of written symbols.
     /// </summary>
-    private float mTotalWeight = 0f;
+    private float mTotalWidth = 0f;
 
     /// <summary>
     /// Height of numbers.
@@ -116,7 +116,7 @@ public class GuiNumbers : GuiElement {
         mToDraw.Clear();
 
         float startPos = mRect.x;
-        mTotalWeight = 0.0f;
+        mTotalWidth = 0.0f;
         for (int i = 0; i < mText.Length; i++) {
             if (mTextures.ContainsKey(mText[i])) {
                 TexInfo temp = new TexInfo();
@@ -124,12 +124,12 @@ public class GuiNumbers : GuiElement {
                 temp.mRect = new Rect(startPos, mRect.y, temp.mTexture.width * Core.YRate * scale.x, mRect.height);
                 startPos += (temp.mTexture.width * Core.YRate * scale.x);
                 startPos += (mSymbolOffset * Core.YRate);
-                mTotalWeight += (temp.mTexture.width * scale.x + mSymbolOffset);
+                mTotalWidth += (temp.mTexture.width * scale.x + mSymbolOffset);
                 mToDraw.Add(temp);
             }
             if (mText[i] == ' ') {
                 startPos += mSpaceWidth * Core.YRate;
-                mTotalWeight += (mSpaceWidth + mSymbolOffset);
+                mTotalWidth += (mSpaceWidth + mSymbolOffset);
             }
         }
     }
@@ -147,9 +147,9 @@ public class GuiNumbers : GuiElement {
             mRect.y += (mRect.height - mFontHeight * Core.YRate);
 
         if (mAnchor == TextAnchor.LowerCenter || mAnchor == TextAnchor.MiddleCenter || mAnchor == TextAnchor.UpperCenter)
-            mRect.x += mRect.width / 2f - (mTotalWeight / 2f) * Core.YRate;
+            mRect.x += mRect.width / 2f - (mTotalWidth / 2f) * Core.YRate;
         if (mAnchor == TextAnchor.LowerRight || mAnchor == TextAnchor.MiddleRight || mAnchor == TextAnchor.UpperRight)
-            mRect.x += mRect.width - mTotalWeight * Core.YRate;
+            mRect.x += mRect.width - mTotalWidth * Core.YRate;
 
 
         Reset();

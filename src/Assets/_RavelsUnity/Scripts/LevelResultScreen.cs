@@ -213,35 +213,35 @@ public class LevelResultScreen : BaseGameScreen
                 mProgressPanel.mGuiRect.width = mMaxProgress;
             }  
         
-            bool decision = (mFinalScore >= Core.mStarScores1);
-            if (decision)
+            bool starReached = (mFinalScore >= Core.mStarScores1);
+            if (starReached)
             {
                 if (!mStarPanel1.gameObject.active)
                 {
                     SoundSystem.Instance.PlaySound("Star", false);
-                    mStarPanel1.gameObject.active = decision;
+                    mStarPanel1.gameObject.active = starReached;
                     mStarPanel1.gameObject.animation.Play();
                 }
             }
         
-            decision = (mFinalScore >= Core.mStarScores2);
-            if (decision)
+            starReached = (mFinalScore >= Core.mStarScores2);
+            if (starReached)
             {
                 if (!mStarPanel2.gameObject.active)
                 {
                     SoundSystem.Instance.PlaySound("Star", false);
-                    mStarPanel2.gameObject.active = decision;
+                    mStarPanel2.gameObject.active = starReached;
                     mStarPanel2.gameObject.animation.Play();
                 }
             }    
         
-            decision = (mFinalScore >= Core.mStarScores3);
-            if (decision)
+            starReached = (mFinalScore >= Core.mStarScores3);
+            if (starReached)
             {
                 if (!mStarPanel3.gameObject.active)
                 {               
                     SoundSystem.Instance.PlaySound("Star", false);
-                    mStarPanel3.gameObject.active = decision;
+                    mStarPanel3.gameObject.active = starReached;
                     mStarPanel3.gameObject.animation.Play();
                 }
             }

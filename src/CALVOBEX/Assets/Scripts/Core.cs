@@ -56,14 +56,14 @@ public class Core : MonoBehaviour
 		DontDestroyOnLoad(this.gameObject);
 		
 		// Setup font depending on screen resolution
-		int lastHeight = Screen.height >= Screen.width ? Screen.width : Screen.height;
-		YRate = lastHeight / mDefaultHeight;
+		int screenHeight = Screen.height >= Screen.width ? Screen.width : Screen.height;
+		YRate = screenHeight / mDefaultHeight;
 		mFonts.Sort(delegate(FontElement _element, FontElement _fontElement) {
 			return _element.mScrenHeight.CompareTo(_fontElement.mScrenHeight);
 		});
 		foreach (FontElement element in mFonts)
 		{
-			if (element.mScrenHeight <= lastHeight)
+			if (element.mScrenHeight <= screenHeight)
 				CurrentFont = element.mFont;
 		}
 
@@ -302,8 +302,8 @@ public class Core : MonoBehaviour
 		bool replayLevel = _screenData.TryGetData<bool>("restart");
 		bool win = _screenData.TryGetData<bool>("win");
 		
-		int ratedLevel = PlayerPrefs.GetInt("rated", 0);
-		if(mCurEpisode == ratedLevel && mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel) == 9)
+		int rateUsEpisode = PlayerPrefs.GetInt("rated", 0);
+		if(mCurEpisode == rateUsEpisode && mLevels.Episodes[mCurEpisode].Levels.IndexOf(mCurLevel) == 9)
 		{
 			ShowScreen<RateUsScreen>(_screenData);
 			return;
@@ -510,8 +510,8 @@ public class Core : MonoBehaviour
 			{			
 				int lastEpisode = mCurEpisode - 1;
 				int needToOpenStar = mLevels.Episodes[mCurEpisode].NeedToOpen;
-				int scores = ProfileManager.Instance.GetCurProfile().GetCurStars(0, mLevels.Episodes.Count);
-				if(needToOpenStar >  scores)
+				int curStars = ProfileManager.Instance.GetCurProfile().GetCurStars(0, mLevels.Episodes.Count);
+				if(needToOpenStar >  curStars)
 					mCurEpisode--;
 				
 				_screenData.AddData<LevelsSet>("Episodes", mLevels);

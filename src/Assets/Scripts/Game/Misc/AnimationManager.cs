@@ -130,11 +130,11 @@ public class AnimationManager : MonoBehaviour
 
     private void CheckTouch()
     {
-        foreach (Touch input in Input.touches)
+        foreach (Touch touch in Input.touches)
         {
-            if (input.phase == TouchPhase.Began)
+            if (touch.phase == TouchPhase.Began)
             {
-                TouchDown(input.position); 
+                TouchDown(touch.position); 
             }
         }
     }

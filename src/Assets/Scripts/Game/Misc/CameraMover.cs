@@ -127,12 +127,12 @@ public class CameraMover : MonoBehaviour
 
 			if (mMousePrevPos != null)
 			{
-				Vector3? a = GetGroundCollision(Input.mousePosition);
-				Vector3? b = GetGroundCollision(mMousePrevPos.Value);
+				Vector3? curGroundPos = GetGroundCollision(Input.mousePosition);
+				Vector3? prevGroundPos = GetGroundCollision(mMousePrevPos.Value);
 
-				if (b != null && a != null)
+				if (prevGroundPos != null && curGroundPos != null)
 				{
-					MoveTo(mLookPoint + (b.Value - a.Value));
+					MoveTo(mLookPoint + (prevGroundPos.Value - curGroundPos.Value));
 				}
 
 				mMousePrevPos = Input.mousePosition;

@@ -36,10 +36,10 @@ public class LevelsScreen : BaseGameScreen
             Debug.LogError("No Episode Data in for Levels Screen");
         }
         
-        int starts = ProfileManager.Instance.GetCurProfile().GetCurStars(0, 5);
+        int totalStars = ProfileManager.Instance.GetCurProfile().GetCurStars(0, 5);
         foreach (GuiNumbers one in mCurrentObject.GetComponentsInChildren<GuiNumbers>())
         {
-            if (one.name == "Stars") { one.mText = starts.ToString(); one.Resize(); break; }
+            if (one.name == "Stars") { one.mText = totalStars.ToString(); one.Resize(); break; }
         }
        
         mYesNoDialog = mCurrentObject.GetComponentInChildren<YesNoDialog>();

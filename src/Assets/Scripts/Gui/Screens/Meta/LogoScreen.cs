@@ -6,7 +6,7 @@ public class LogoScreen : BaseGameScreen
     private const double mPictureTime = 1; // seconds
 
     private GuiPanel mPanel;
-    private DateTime mNow;
+    private DateTime mPictureEndTime;
 
     private enum State { START = 0, MIDDLE, END };
     private State mCurState;
@@ -47,14 +47,14 @@ public class LogoScreen : BaseGameScreen
                     {
                         mPanel.mColor.a = 1;
                         mCurState = State.MIDDLE;
-                        mNow = DateTime.Now.AddSeconds(mPictureTime);
+                        mPictureEndTime = DateTime.Now.AddSeconds(mPictureTime);
                     }
                 }
                 break;
 
             case State.MIDDLE:
                 {
-                    if (DateTime.Now > mNow)
+                    if (DateTime.Now > mPictureEndTime)
                     {
                         mCurState = State.END;
                     }
