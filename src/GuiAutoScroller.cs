@@ -9,7 +9,7 @@ public class GuiAutoScroller : GuiScroller
         HORIZONTAL,
     }
 
-    public GuiAutoScroller.ScrollDirection mAutoScrollDirection = GuiAutoScroller.ScrollDirection.HORIZONTAL;
+    public ScrollDirection mAutoScrollDirection = ScrollDirection.HORIZONTAL;
     public float mSpeed = 0.1f;
     public float mPauseTime = 3;
 
@@ -34,22 +34,22 @@ public class GuiAutoScroller : GuiScroller
 
             float _y, _x;
 
-            _y = base.transform.position.y;
-            _x = base.transform.position.x;
+            _y = transform.position.y;
+            _x = transform.position.x;
 
-            if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.VERTICAL)
+            if (mAutoScrollDirection == ScrollDirection.VERTICAL)
                 _y += mSpeed * Time.deltaTime;
             else
                 _x += mSpeed * Time.deltaTime;
 
-            base.transform.position = new Vector3(_x, _y, base.transform.position.z);
+            transform.position = new Vector3(_x, _y, transform.position.z);
 
             if (!Check())
             {
-                _y = base.transform.localPosition.y;
-                _x = base.transform.localPosition.x;
+                _y = transform.localPosition.y;
+                _x = transform.localPosition.x;
 
-                if (mAutoScrollDirection == GuiAutoScroller.ScrollDirection.VERTICAL)
+                if (mAutoScrollDirection == ScrollDirection.VERTICAL)
                 {
                     if (mSpeed < 0.0f)
                         _y = mMaxY;
@@ -64,7 +64,7 @@ public class GuiAutoScroller : GuiScroller
                         _x = mMinX;
                 }
 
-                base.transform.localPosition = new Vector3(_x, _y, base.transform.localPosition.z);
+                transform.localPosition = new Vector3(_x, _y, transform.localPosition.z);
 
                 mPause = true;
                 mEndTime = Time.time + mPauseTime;
